@@ -1,0 +1,6 @@
+namespace AntiBrowserSpy.Properties
+{
+    internal sealed partial class Settings
+    {
+    }
+}

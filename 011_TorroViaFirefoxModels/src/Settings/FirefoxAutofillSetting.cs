@@ -1,0 +1,18 @@
+using TorroVia.Core.Enums;
+using TorroVia.Core.Interfaces;
+using TorroVia.Core.Models;
+using CytaLin.Commons.Interfaces;
+
+namespace TorroVia.Firefox.Models.Settings
+{
+    /// <summary>
+    /// Boolean setting backed by "signon.autofillForms"; the last base argument is true.
+    /// </summary>
+    internal class FirefoxAutofillSetting : BoolSettingBase
+    {
+        public FirefoxAutofillSetting(FirefoxBrowser browser, ICytaLin log, ISetting parentSetting)
+            : base(browser, parentSetting, log, SettingType.FirefoxAutofillEnabled, "signon.autofillForms", true)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace AntiBrowserSpy.View.Controls.Settings
+{
+  public partial class VersionInformationSettingsControl
+  {
+    /// <summary>
+    /// Only loads the XAML; this panel has no code-behind logic.
+    /// </summary>
+    public VersionInformationSettingsControl()
+    {
+      InitializeComponent();
+    }
+  }
+}

@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+
+namespace AntiBrowserSpy.View.Views
+{
+    /// <summary>
+    /// Interaktionslogik für BackupSchedulerView.xaml
+    /// </summary>
+    public partial class BackupSchedulerView : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent builds the view from its XAML; nothing else in the view exists until
+        /// it has run.
+        /// </summary>
+        public BackupSchedulerView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+namespace AntiBrowserSpy.View.Views
+{
+    /// <summary>
+    /// Interaction logic for RecommendationSettingsListView.xaml
+    /// </summary>
+    public partial class RecommendationSettingsListView : UserControl
+    {
+        /// <summary>
+        /// Layout and bindings live in the XAML, so this code-behind holds no logic of its own.
+        /// </summary>
+        public RecommendationSettingsListView()
+        {
+            InitializeComponent();
+        }
+    }
+}

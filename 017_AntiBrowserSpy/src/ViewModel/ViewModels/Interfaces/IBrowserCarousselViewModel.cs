@@ -1,0 +1,9 @@
+using TorroVia.Core.Interfaces;
+
+namespace AntiBrowserSpy.ViewModel.ViewModels.Interfaces
+{
+    public interface IBrowserCarousselViewModel
+    {
+        int Order { get; }
+    }
+}
