@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using AlbeLix.Helper;
+using AlbeLix.Helpers;
 using AbLog.Commons.Interfaces;
 
 namespace TorroVia.Core.Endpoint
