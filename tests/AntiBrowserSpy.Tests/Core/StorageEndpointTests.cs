@@ -30,7 +30,7 @@ namespace AntiBrowserSpy.Tests.Core
         [InlineData(null)]
         [InlineData("{ this is not json")]
         [InlineData("null")]
-        public void MissingBrokenOrEmptyFileGivesDefault(string content)
+        public void MissingBrokenOrEmptyFileGivesDefault(string? content)
         {
             using var folder = new TempFolder();
             if (content != null) File.WriteAllText(folder.File("store.json"), content);
