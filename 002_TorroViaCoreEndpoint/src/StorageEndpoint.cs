@@ -15,6 +15,11 @@ namespace TorroVia.Core.Endpoint
         private readonly string _sourceFolder;
         private readonly string _storageFullFilePath;
 
+        /// <summary>
+        /// Resolved by the container, which supplies the log and the program's data folder.
+        /// </summary>
+        public delegate StorageEndpoint<T> Factory(string fileName);
+
         public StorageEndpoint(IAbLog log, string sourceFolder, string fileName)
         {
             // Only the folder is checked here; a null fileName makes Path.Combine throw.

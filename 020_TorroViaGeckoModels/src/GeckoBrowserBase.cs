@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Microsoft.Win32;
 
 
 namespace TorroVia.Gecko.Models
@@ -240,14 +241,91 @@ namespace TorroVia.Gecko.Models
             return Path.Combine(EnvironmentHelper.LoggedInAppDataPath, _defaultUserDataPathPart);
         }
 
-        /// <summary>
-        /// Gets the default executable storage path.
-        /// </summary>
-        /// <returns></returns>
         public override string GetDefaultExecutablePath()
         {
-            // Null means no common default. Derived browsers supply their own.
-            return null; // browser specific
+            // Keys are searched in GetRegistryKeys order combined with hive order, current user
+            // before local machine, and the first existing executable wins.
+            foreach (var key in GetKeys().Where(x => x != null))
+            {
+                var path = GetExecutable(key);
+                if (path != null)
+                {
+                    return path;
+                }
+            }
+
+            return null;
+        }
+
+        private string GetExecutable(RegistryKey key)
+        {
+            // The empty name reads the key's default value, which is where an App Paths entry
+            // stores the executable.
+            var appPath = key.GetValue("") as string;
+            if (File.Exists(appPath))
+            {
+                return appPath;
+            }
+
+            var names = key.GetSubKeyNames();
+            
+            foreach (var name in names)
+            {
+                // The fallback looks in each version subkey's Main child for PathToExe.
+                var mainSubKey = GetMainSubKey(key, name);
+                if (mainSubKey != null)
+                {
+                    appPath = mainSubKey.GetValue("PathToExe") as string;
+                    if (File.Exists(appPath))
+                    {
+                        return appPath;
+                    }
+                }
+            }
+
+            return null;
+        }
+
+        private RegistryKey GetMainSubKey(RegistryKey key, string subKeyName)
+        {
+            try
+            {
+                if (key != null)
+                {
+                    // Disposing the parent subkey is fine because Main is opened as a separate key
+                    // that the caller receives.
+                    using (var subkey = key.OpenSubKey(subKeyName))
+                    {
+                        if (subkey != null)
+                        {
+                            if (subkey.GetSubKeyNames().Any(x => x.Equals("Main")))
+                            {
+                                return subkey.OpenSubKey("Main");
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                _log?.Error("Error while getting Main sub-key", e);
+            }
+
+            return null;
+        }
+
+        protected List<RegistryKey> GetKeys()
+        {
+            var list = new List<RegistryKey>();
+            foreach (var registryKey in GetRegistryKeys())
+            {
+                // Each path adds two entries, which may be null when the key is absent; callers
+                // filter out the nulls.
+                list.Add(RegistryViewHelper.Get32BitOr64BitRegistryKey(registryKey, RegistryHive.CurrentUser, false));
+                list.Add(RegistryViewHelper.Get32BitOr64BitRegistryKey(registryKey, RegistryHive.LocalMachine, false));
+            }
+
+            return list;
         }
 
 
@@ -445,6 +523,83 @@ namespace TorroVia.Gecko.Models
         bool IBrowserExtensionInfoProvider.IsExtensionActive(string extensionId, bool checkForAllProfiles)
         {
             return _extensionInfoProvider.IsExtensionActive(extensionId, checkForAllProfiles);
+        }
+
+        #endregion
+
+        #region IAnonymize (declared by the derived browsers)
+
+
+        public bool IsUserAgentAnonymized()
+        {
+            foreach (var file in GetAllSettingFiles())
+            {
+                try
+                {
+                    // The user agent counts as anonymized only if every settings file carries the
+                    // marker; one missing or unreadable file gives false.
+                    var result = file.ReadStringSetting(prefName: "general.useragent.override", defaultValue: null);
+                    if (result == null || !result.Contains("anonymized by Obrotia"))
+                    {
+                        return false;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    _log?.Error($"Error while anonymizing browser {_browserType} #1", ex);
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        public bool IsUserAgentAnonymized(List<LinkInfo> linkInfos, EventLog eventLog, ref int eventId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool SetUserAgentAnonymized(bool enabled)
+        {
+            // The anonymized string is built from the registry version, which may be null when no
+            // version subkey was found.
+            var namedValue = UserAgentHelper.GetFireFoxAnonymizedString(_version);
+
+            foreach (var file in GetAllSettingFiles())
+            {
+                try
+                {
+                    if (enabled)
+                    {
+                        // A failed write stops the loop and leaves earlier files already changed.
+                        if (!file.WriteStringSetting("general.useragent.override", namedValue))
+                        {
+                            return false;
+                        }
+                    }
+                    else
+                    {
+                        if (!file.RemoveSetting("general.useragent.override"))
+                        {
+                            return false;
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // An exception is only logged and the loop continues; the final check decides
+                    // the result.
+                    _log?.Error($"Error while anonymizing browser {_browserType} #2", ex);
+                }
+            }
+
+            // Success is confirmed by reading the files back, not by the write results alone.
+            return IsUserAgentAnonymized() == enabled;
+        }
+
+        public bool SetUserAgentAnonymized(bool enabled, List<LinkInfo> linkInfos, string sid, EventLog eventLog, ref int eventId)
+        {
+            throw new NotImplementedException();
         }
 
         #endregion

@@ -21,6 +21,6 @@ namespace TorroVia.Gecko.Models.Cleaning
 
         public GeckoFormDataCleaningStrategy( GeckoBrowserBase browser,
                                               ICytaLin           log )
-            : base( browser, CleaningDataType.Formdata, _files, log ) {}
+            : base( browser, CleaningDataType.FormData, _files, log ) {}
     }
 }

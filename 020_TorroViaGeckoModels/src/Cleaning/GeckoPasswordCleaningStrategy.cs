@@ -30,7 +30,7 @@ namespace TorroVia.Gecko.Models.Cleaning
 
         public GeckoPasswordCleaningStrategy( GeckoBrowserBase browser,
                                               ICytaLin           log )
-            : base( browser, CleaningDataType.Password, log ) {}
+            : base( browser, CleaningDataType.Passwords, log ) {}
 
         public override IEnumerable<String> GetToBeDeletedEntries( String columnName ) { throw new NotImplementedException(); }
 

@@ -17,7 +17,7 @@ namespace TorroVia.Gecko.Models.Settings
         /// <param name="browser">The browser.</param>
         /// <param name="log">The log.</param>
         /// <param name="parentSetting">The parent setting.</param>
-        public GeckoReferrerHeaderSetting(GeckoBrowserBase browser, ICytaLin log, ISetting parentSetting) : base(browser, parentSetting, log, SettingType.GeckoReferrerHeader,  @"network.http.sendRefererHeader", 2, 2, 0)
+        public GeckoReferrerHeaderSetting(GeckoBrowserBase browser, ICytaLin log, ISetting parentSetting = null) : base(browser, parentSetting, log, SettingType.GeckoReferrerHeader,  @"network.http.sendRefererHeader", 2, 2, 0)
         {
 
         }

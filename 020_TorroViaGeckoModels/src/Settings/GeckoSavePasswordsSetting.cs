@@ -17,7 +17,7 @@ namespace TorroVia.Gecko.Models.Settings
         /// <param name="browser">The browser.</param>
         /// <param name="log">The log.</param>
         /// <param name="parentSetting">The parent setting.</param>
-        public GeckoSavePasswordsSetting(GeckoBrowserBase browser, ICytaLin log, ISetting parentSetting) : base(browser, parentSetting, log, SettingType.GeckoSavePasswords,  @"signon.rememberSignons", true)
+        public GeckoSavePasswordsSetting(GeckoBrowserBase browser, ICytaLin log, ISetting parentSetting = null) : base(browser, parentSetting, log, SettingType.GeckoSavePasswords,  @"signon.rememberSignons", true)
         {
                 
         }

@@ -18,7 +18,7 @@ namespace TorroVia.Gecko.Models.Settings
         /// <param name="browser">The browser.</param>
         /// <param name="log">The log.</param>
         /// <param name="parentSetting">The parent setting.</param>
-        public GeckoSessionStoreIntervalSetting(GeckoBrowserBase browser, ICytaLin log, ISetting parentSetting) : base(browser, parentSetting, log, SettingType.GeckoSessionStoreInterval,  @"browser.sessionstore.interval", 15000, 1800000, 15000)
+        public GeckoSessionStoreIntervalSetting(GeckoBrowserBase browser, ICytaLin log, ISetting parentSetting = null) : base(browser, parentSetting, log, SettingType.GeckoSessionStoreInterval,  @"browser.sessionstore.interval", 15000, 1800000, 15000)
         {
 
         }

@@ -20,7 +20,7 @@ namespace TorroVia.Gecko.Models.Settings
         /// <param name="browser">The browser.</param>
         /// <param name="log">The log.</param>
         /// <param name="parentSetting">The parent setting.</param>
-        public GeckoTrackingProtectionSetting(GeckoBrowserBase browser, ICytaLin log, ISetting parentSetting) : base(browser, parentSetting, log, SettingType.GeckoTrackingProtection, @"FirefoxTrackingProtection", 0, 0, -1)
+        public GeckoTrackingProtectionSetting(GeckoBrowserBase browser, ICytaLin log, ISetting parentSetting = null) : base(browser, parentSetting, log, SettingType.GeckoTrackingProtection, @"FirefoxTrackingProtection", 0, 0, -1)
         {
         }
 

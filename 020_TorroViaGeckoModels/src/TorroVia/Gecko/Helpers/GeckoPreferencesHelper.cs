@@ -68,9 +68,9 @@ namespace TorroVia.Gecko.Helpers
                 found = settingFileContent.IndexOf( phrase, position );
 
                 if ( found > 0 ) {
-                    // Takes the line up to the first ';' after the match, so a value containing
-                    // ';' is cut short.
-                    var lineLength = settingFileContent.IndexOf( ';', found ) - found + 1; // include line end ;
+                    // Takes the line up to the ");" that ends the pref, so a value containing ';'
+                    // is kept whole.
+                    var lineLength = settingFileContent.IndexOf( ");", found ) - found + 2; // include line end );
 
                     var settingStringToBeRemoved = settingFileContent.Substring( found, lineLength );
 
@@ -92,7 +92,7 @@ namespace TorroVia.Gecko.Helpers
                 found = settingFileContent.IndexOf( phrase, position );
 
                 if ( found > 0 ) {
-                    var lineLength = settingFileContent.IndexOf( ';', found ) - found + 1; // include line end ;
+                    var lineLength = settingFileContent.IndexOf( ");", found ) - found + 2; // include line end );
 
                     var settingStringToBeRemoved = settingFileContent.Substring( found, lineLength );
 

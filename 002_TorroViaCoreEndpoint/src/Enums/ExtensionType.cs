@@ -1,0 +1,9 @@
+namespace TorroVia.Core.Enums
+{
+    public enum ExtensionType
+    {
+        AntiUrlSpy,
+        StealthBrowser,
+        StealthFox
+    }
+}

@@ -1,0 +1,11 @@
+namespace TorroVia.Core.Enums
+{
+    public enum RestoreResult
+    {
+        NotSet,
+        Success,
+        PasswordFailure,
+        SaveSettingFailed,
+        SaveFileFailed
+    }
+}

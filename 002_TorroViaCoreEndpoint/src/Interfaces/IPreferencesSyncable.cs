@@ -1,0 +1,8 @@
+namespace TorroVia.Core.Interfaces
+{
+    public interface IPreferencesSyncable
+    {
+        bool IsPreferencesSyncEnabled();
+        bool DisablePreferencesSync();
+    }
+}
