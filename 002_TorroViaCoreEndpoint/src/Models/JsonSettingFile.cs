@@ -43,7 +43,7 @@ namespace TorroVia.Core.Models
             foreach (var token in SelectValues(LoadContent(), path))
             {
                 IEnumerable<JToken> items = token is JArray array ? array.Children() : new[] { token };
-                values.AddRange(items.Select(item => arrayPath == null ? item : item.SelectToken(ToJsonPath(arrayPath)))
+                values.AddRange(items.Select(item => arrayPath == null ? item : Select(item, arrayPath).FirstOrDefault())
                     .OfType<JValue>()
                     .Select(value => value.ToString()));
             }
@@ -79,7 +79,7 @@ namespace TorroVia.Core.Models
         {
             return Edit(root =>
             {
-                foreach (var token in root.SelectTokens(ToJsonPath(settingName)).ToList())
+                foreach (var token in Select(root, settingName))
                 {
                     (token.Parent is JProperty property ? property : token).Remove();
                 }
@@ -91,7 +91,7 @@ namespace TorroVia.Core.Models
         {
             return Edit(root =>
             {
-                var removed = root.SelectTokens(ToJsonPath(path)).OfType<JArray>()
+                var removed = Select(root, path).OfType<JArray>()
                     .SelectMany(array => array.Children().OfType<JValue>().Where(item => item.ToString() == value).ToList())
                     .ToList();
                 removed.ForEach(item => item.Remove());
@@ -103,7 +103,7 @@ namespace TorroVia.Core.Models
         {
             return Edit(root =>
             {
-                var tokens = root.SelectTokens(ToJsonPath(settingName)).ToList();
+                var tokens = Select(root, settingName);
                 if (tokens.Count > 0)
                 {
                     tokens.ForEach(token => token.Replace(value.DeepClone()));
@@ -158,7 +158,7 @@ namespace TorroVia.Core.Models
         {
             try
             {
-                return string.IsNullOrWhiteSpace(content) ? new List<JToken>() : Parse(content).SelectTokens(ToJsonPath(path)).ToList();
+                return string.IsNullOrWhiteSpace(content) ? new List<JToken>() : Select(Parse(content), path);
             }
             catch (Exception e)
             {
@@ -174,31 +174,33 @@ namespace TorroVia.Core.Models
         }
 
         /// <summary>
-        /// Example: addons[id=a@b.de].active gives $['addons'][?(@.id=='a@b.de')]['active'].
+        /// The tokens at the path; e.g. addons[id=a@b.de].active gives the active value of the
+        /// addons whose id is a@b.de.
         /// </summary>
-        internal static string ToJsonPath(string path)
+        internal static List<JToken> Select(JToken root, string path)
         {
-            var result = new StringBuilder("$");
+            IEnumerable<JToken> tokens = new[] { root };
             foreach (var segment in SplitPath(path))
             {
                 var bracket = segment.StartsWith("\"") ? segment.IndexOf('[', segment.IndexOf('"', 1)) : segment.IndexOf('[');
                 var name = Unquote(bracket < 0 ? segment : segment.Substring(0, bracket));
                 if (name.Length > 0)
                 {
-                    result.Append("['").Append(Escape(name)).Append("']");
+                    tokens = tokens.OfType<JObject>().Select(o => o[name]).Where(t => t != null);
                 }
 
                 for (var start = bracket; start >= 0; start = segment.IndexOf('[', start + 1))
                 {
                     var inner = segment.Substring(start + 1, segment.IndexOf(']', start) - start - 1);
                     var equals = inner.IndexOf('=');
-                    result.Append(inner == "*" || int.TryParse(inner, out _)
-                        ? $"[{inner}]"
-                        : $"[?(@['{Escape(inner.Substring(0, equals))}']=='{Escape(inner.Substring(equals + 1))}')]");
+                    var items = tokens.Where(t => t is JContainer).SelectMany(t => t is JObject o ? o.PropertyValues() : t.Children());
+                    tokens = inner == "*" ? items
+                        : int.TryParse(inner, out var index) ? tokens.OfType<JArray>().Where(a => index < a.Count).Select(a => a[index])
+                        : items.OfType<JObject>().Where(o => o[inner.Substring(0, equals)]?.ToString() == inner.Substring(equals + 1));
                 }
             }
 
-            return result.ToString();
+            return tokens.ToList();
         }
 
         /// <summary>
@@ -229,8 +231,6 @@ namespace TorroVia.Core.Models
         }
 
         private static string Unquote(string segment) => segment.Length > 1 && segment.StartsWith("\"") && segment.EndsWith("\"") ? segment.Substring(1, segment.Length - 2) : segment;
-
-        private static string Escape(string value) => value.Replace("\\", "\\\\").Replace("'", "\\'");
 
         #endregion
     }
