@@ -15,7 +15,7 @@ namespace TorroVia.Core.Models.Backup
     public abstract class FileBackupStrategyBase : IBackupStrategy
     {
         protected readonly BackupDataType _backupDataType;
-        protected readonly string[] _files;
+        private readonly string[] _files;
         protected readonly ICytaLin _log;
 
         public BackupDataType BackupDataType => _backupDataType;

@@ -15,7 +15,7 @@ namespace TorroVia.Core.Models.Cleaning
     /// </summary>
     public class FileCleaningStrategy : CleaningStrategyBase
     {
-        protected readonly string[] _files;
+        private readonly string[] _files;
 
         public FileCleaningStrategy(IBrowser browser, CleaningDataType cleaningDataType, string[] files, ICytaLin log) : base(browser, cleaningDataType, log)
         {

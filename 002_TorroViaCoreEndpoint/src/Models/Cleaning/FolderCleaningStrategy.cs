@@ -13,7 +13,7 @@ namespace TorroVia.Core.Models.Cleaning
     /// </summary>
     public class FolderCleaningStrategy : CleaningStrategyBase
     {
-        protected readonly FolderStrategy[] _folders;
+        private readonly FolderStrategy[] _folders;
 
         public FolderCleaningStrategy(IBrowser browser, CleaningDataType cleaningDataType, FolderStrategy[] folders, ICytaLin log) : base(browser, cleaningDataType, log)
         {
