@@ -73,7 +73,7 @@ namespace AntiBrowserSpy.Tests.Core
         }
 
         [Fact]
-        public void ObserverRaisesClosedWhenTheWatchedProcessEnds()
+        public async Task ObserverRaisesClosedWhenTheWatchedProcessEnds()
         {
             using var fixture = new GeckoProfileFixture();
             var executable = fixture.Folder.File("Browser7");
@@ -92,8 +92,7 @@ namespace AntiBrowserSpy.Tests.Core
             process.WaitForExit();
 
             Assert.True(observer.IsActive());
-            Assert.True(closed.Task.Wait(TimeSpan.FromSeconds(10)));
-            Assert.Equal(BrowserType.TOnline, closed.Task.Result);
+            Assert.Equal(BrowserType.TOnline, await closed.Task.WaitAsync(TimeSpan.FromSeconds(10)));
         }
     }
 }
