@@ -8,8 +8,8 @@ namespace AntiBrowserSpy.Commons.Model
     /// </summary>
     public class ScheduledBackupSettings : ScheduledSettingsBase
     {
-        private const string _key = "BASE64_AES_KEY_PLACEHOLDER";
-        private const string _iv = "BASE64_AES_IV_PLACEHOLDER";
+        private const string _key = "clUwkgDDNSGwavWN+s8Dp+ZWl92u6db8VpwTnaBIZUc=";
+        private const string _iv = "h/u7YqZAnVw5Lmn943iqXg==";
 
         public string CryptedBackupPassword { get; set; }
 
