@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using AntiBrowserSpy.Entity.Commons;
 using AntiBrowserSpy.View.Controls;
-using AntiBrowserSpy.View.ViewModels;
 using LiveCharts.Wpf;
 // ReSharper disable UnusedMember.Local
 

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using AntiBrowserSpy.Entity;
-using AntiBrowserSpy.Entity.Commons;
 using AntiBrowserSpy.View.Controls;
-using AntiBrowserSpy.View.ViewModels;
 // ReSharper disable UnusedMember.Local
 
 namespace AntiBrowserSpy.View.Views;

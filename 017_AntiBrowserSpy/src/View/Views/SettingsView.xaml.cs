@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using AntiBrowserSpy.Entity.Commons;
 using AntiBrowserSpy.View.Controls;
 // ReSharper disable UnusedMember.Local
 namespace AntiBrowserSpy.View.Views
