@@ -8,7 +8,6 @@ using TorroVia.Core.Enums;
 using TorroVia.Core.Helpers;
 using TorroVia.Core.Interfaces;
 using TorroVia.Core.Models;
-using TorroVia.Core.Models.Settings;
 using TorroVia.Core.Service;
 using CytaLin.Commons.Interfaces;
 using Microsoft.Win32;

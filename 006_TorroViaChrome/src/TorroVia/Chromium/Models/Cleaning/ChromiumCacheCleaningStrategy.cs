@@ -4,9 +4,9 @@ using TorroVia.Core.Interfaces;
 using TorroVia.Core.Models.Cleaning;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Cleaning
+namespace TorroVia.Chromium.Models.Cleaning
 {
-    internal class ChromeCacheCleaningStrategy : MultiCleaningStrategy
+    public class ChromiumCacheCleaningStrategy : MultiCleaningStrategy
     {
         /// <summary>
         /// Profile-relative glob; for example "*-journal" matches "History-journal" and
@@ -47,7 +47,7 @@ namespace TorroVia.Chrome.Models.Cleaning
             new FolderStrategy("System Profile\\Cache", FolderStrategyType.DeleteContent)
         };
 
-        public ChromeCacheCleaningStrategy(IBrowser browser, ICytaLin log) : base(browser,
+        public ChromiumCacheCleaningStrategy(IBrowser browser, ICytaLin log) : base(browser,
             CleaningDataType.Cache, log)
         {
         }
@@ -63,9 +63,9 @@ namespace TorroVia.Chrome.Models.Cleaning
             cleaningStrategies.Add(new FolderCleaningStrategy(
                 _browser, CleaningDataType, _profileFolders, _log));
             cleaningStrategies.Add(new BrowserFileCleaningStrategy(
-                _browser, CleaningDataType, _browserFiles, ChromeBrowser.GetBrowserUserDataPath(), _log));
+                _browser, CleaningDataType, _browserFiles, ((ChromiumBrowserBase)_browser).GetBrowserUserDataPath(), _log));
             cleaningStrategies.Add(new BrowserFolderCleaningStrategy(
-                _browser, CleaningDataType, _browserFolders, ChromeBrowser.GetBrowserUserDataPath(), _log));
+                _browser, CleaningDataType, _browserFolders, ((ChromiumBrowserBase)_browser).GetBrowserUserDataPath(), _log));
         }
     }
 }

@@ -3,9 +3,9 @@ using TorroVia.Core.Interfaces;
 using TorroVia.Core.Models.Cleaning;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Cleaning
+namespace TorroVia.Chromium.Models.Cleaning
 {
-    internal class ChromeDomCookieCleaningStrategy : FolderCleaningStrategy
+    public class ChromiumDomCookieCleaningStrategy : FolderCleaningStrategy
     {
         /// <summary>
         /// Clearing "Local Storage" removes site storage; the folder itself is kept.
@@ -15,7 +15,7 @@ namespace TorroVia.Chrome.Models.Cleaning
             new FolderStrategy("Local Storage", FolderStrategyType.DeleteContent)
         };
 
-        public ChromeDomCookieCleaningStrategy(ChromeBrowser browser, ICytaLin log) : base(browser,
+        public ChromiumDomCookieCleaningStrategy(ChromiumBrowserBase browser, ICytaLin log) : base(browser,
             CleaningDataType.DomCookies, _folders, log)
         {
         }

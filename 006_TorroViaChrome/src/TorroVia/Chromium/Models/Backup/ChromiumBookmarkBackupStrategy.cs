@@ -2,9 +2,9 @@ using TorroVia.Core.Enums;
 using TorroVia.Core.Models.Backup;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Backup
+namespace TorroVia.Chromium.Models.Backup
 {
-    internal class ChromeBookmarkBackupStrategy : FileBackupStrategyBase
+    public class ChromiumBookmarkBackupStrategy : FileBackupStrategyBase
     {
         private static readonly string[] _files =
         {
@@ -14,7 +14,7 @@ namespace TorroVia.Chrome.Models.Backup
         /// <summary>
         /// Backs up only the "Bookmarks" file before cleaning.
         /// </summary>
-        public ChromeBookmarkBackupStrategy(ICytaLin log) : base(BackupDataType.Bookmarks, _files, log)
+        public ChromiumBookmarkBackupStrategy(ICytaLin log) : base(BackupDataType.Bookmark, _files, log)
         {
         }
     }

@@ -3,9 +3,9 @@ using TorroVia.Core.Interfaces;
 using TorroVia.Core.Models.Cleaning;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Cleaning
+namespace TorroVia.Chromium.Models.Cleaning
 {
-    internal class ChromeCookieCleaningStrategy : TableCleaningStrategy
+    public class ChromiumCookieCleaningStrategy : TableCleaningStrategy
     {
         /// <summary>
         /// A single table, "cookies", in the profile file of the same name.
@@ -15,7 +15,7 @@ namespace TorroVia.Chrome.Models.Cleaning
             new CleaningTable("Cookies", "cookies")
         };
 
-        public ChromeCookieCleaningStrategy(IBrowser browser, ICytaLin log) : base(browser,
+        public ChromiumCookieCleaningStrategy(IBrowser browser, ICytaLin log, IAppSettings appSettings) : base(browser,
             CleaningDataType.Cookies, _profileCookieTables, log)
         {
         }

@@ -2,9 +2,9 @@ using TorroVia.Core.Enums;
 using TorroVia.Core.Models.Cleaning;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Cleaning
+namespace TorroVia.Chromium.Models.Cleaning
 {
-    internal class ChromeFormDataCleaningStrategy : TableCleaningStrategy
+    public class ChromiumFormDataCleaningStrategy : TableCleaningStrategy
     {
         /// <summary>
         /// All six autofill tables are in the "Web Data" file, so one table strategy covers
@@ -20,7 +20,7 @@ namespace TorroVia.Chrome.Models.Cleaning
             new CleaningTable("Web Data", "autofill")
         };
 
-        public ChromeFormDataCleaningStrategy(ChromeBrowser browser, CytaLin.Commons.Interfaces.ICytaLin log) : base(
+        public ChromiumFormDataCleaningStrategy(ChromiumBrowserBase browser, CytaLin.Commons.Interfaces.ICytaLin log) : base(
             browser, CleaningDataType.FormData, _cleaningTables, log)
         {
         }

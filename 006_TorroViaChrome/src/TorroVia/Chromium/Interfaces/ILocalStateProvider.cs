@@ -1,11 +1,11 @@
 using TorroVia.Core.Interfaces;
 
-namespace TorroVia.Chrome.Interfaces
+namespace TorroVia.Chromium.Interfaces
 {
     /// <summary>
     /// Gives access to the browser-wide Local State file as an ISettingFile.
     /// </summary>
-    internal interface ILocalStateProvider
+    public interface ILocalStateProvider
     {
         ISettingFile GetLocalStateFile();
     }

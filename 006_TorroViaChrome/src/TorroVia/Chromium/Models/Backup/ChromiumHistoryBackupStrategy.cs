@@ -2,9 +2,9 @@ using TorroVia.Core.Enums;
 using TorroVia.Core.Models.Backup;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Backup
+namespace TorroVia.Chromium.Models.Backup
 {
-    internal class ChromeHistoryBackupStrategy : FileAndFolderBackupStrategyBase
+    public class ChromiumHistoryBackupStrategy : FileAndFolderBackupStrategyBase
     {
         /// <summary>
         /// Besides History this covers session, tab, shortcut, top-site and predictor files
@@ -41,7 +41,7 @@ namespace TorroVia.Chrome.Models.Backup
             "JumpListIconsRecentClosed"
         };
 
-        public ChromeHistoryBackupStrategy(ICytaLin log) : base(BackupDataType.History, _files, _dirs, log)
+        public ChromiumHistoryBackupStrategy(ICytaLin log) : base(BackupDataType.History, _files, _dirs, log)
         {
         }
     }

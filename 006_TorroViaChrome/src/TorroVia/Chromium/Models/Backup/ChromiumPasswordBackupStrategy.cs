@@ -2,9 +2,9 @@ using TorroVia.Core.Enums;
 using TorroVia.Core.Models.Backup;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Backup
+namespace TorroVia.Chromium.Models.Backup
 {
-    internal class ChromePasswordBackupStrategy : FileBackupStrategyBase
+    public class ChromiumPasswordBackupStrategy : FileBackupStrategyBase
     {
         private static readonly string[] _files =
         {
@@ -14,7 +14,7 @@ namespace TorroVia.Chrome.Models.Backup
         /// <summary>
         /// Copies "Login Data" so passwords removed from "logins" can be restored.
         /// </summary>
-        public ChromePasswordBackupStrategy(ICytaLin log) : base(BackupDataType.Passwords, _files, log)
+        public ChromiumPasswordBackupStrategy(ICytaLin log) : base(BackupDataType.Password, _files, log)
         {
         }
     }

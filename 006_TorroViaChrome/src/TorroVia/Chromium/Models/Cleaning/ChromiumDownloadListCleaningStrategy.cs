@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using TorroVia.Core.Enums;
-using TorroVia.Core.Helper;
+using TorroVia.Core.Helpers;
 using TorroVia.Core.Interfaces;
 using TorroVia.Core.Models;
 using TorroVia.Core.Models.Cleaning;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Cleaning
+namespace TorroVia.Chromium.Models.Cleaning
 {
-    internal class ChromeDownloadListCleaningStrategy : MultiCleaningStrategy
+    public class ChromiumDownloadListCleaningStrategy : MultiCleaningStrategy
     {
         private static readonly string[] _files = { "DownloadMetadata" };
 
@@ -20,7 +20,7 @@ namespace TorroVia.Chrome.Models.Cleaning
             new CleaningTable("History", "downloads_url_chains")
         };
 
-        public ChromeDownloadListCleaningStrategy(ChromeBrowser browser, ICytaLin log) : base(browser,
+        public ChromiumDownloadListCleaningStrategy(ChromiumBrowserBase browser, ICytaLin log) : base(browser,
             CleaningDataType.DownloadList, log)
         {
         }

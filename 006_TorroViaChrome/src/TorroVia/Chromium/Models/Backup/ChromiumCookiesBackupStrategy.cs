@@ -2,9 +2,9 @@ using TorroVia.Core.Enums;
 using TorroVia.Core.Models.Backup;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Backup
+namespace TorroVia.Chromium.Models.Backup
 {
-    internal class ChromeCookieBackupStrategy : FileBackupStrategyBase
+    public class ChromiumCookiesBackupStrategy : FileBackupStrategyBase
     {
         /// <summary>
         /// The journal is copied with "Cookies" so the database and its pending writes are backed
@@ -16,7 +16,7 @@ namespace TorroVia.Chrome.Models.Backup
             "Cookies-journal"
         };
 
-        public ChromeCookieBackupStrategy(ICytaLin log) : base(BackupDataType.Cookies, _profileCookieFiles, log)
+        public ChromiumCookiesBackupStrategy(ICytaLin log) : base(BackupDataType.Cookie, _profileCookieFiles, log)
         {
         }
     }

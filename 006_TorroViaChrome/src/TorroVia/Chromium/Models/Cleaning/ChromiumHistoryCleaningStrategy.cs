@@ -4,9 +4,9 @@ using TorroVia.Core.Interfaces;
 using TorroVia.Core.Models.Cleaning;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Cleaning
+namespace TorroVia.Chromium.Models.Cleaning
 {
-    internal class ChromeHistoryCleaningStrategy : MultiCleaningStrategy
+    public class ChromiumHistoryCleaningStrategy : MultiCleaningStrategy
     {
         /// <summary>
         /// Only the folder contents are deleted, so the jump list folders themselves stay in place.
@@ -30,7 +30,7 @@ namespace TorroVia.Chrome.Models.Cleaning
             new CleaningTable("History", "segment_usage")
         };
 
-        public ChromeHistoryCleaningStrategy(IBrowser browser, ICytaLin log) : base(browser,
+        public ChromiumHistoryCleaningStrategy(IBrowser browser, ICytaLin log) : base(browser,
             CleaningDataType.History, log)
         {
         }

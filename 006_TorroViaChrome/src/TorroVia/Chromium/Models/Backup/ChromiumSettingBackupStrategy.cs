@@ -2,9 +2,9 @@ using TorroVia.Core.Enums;
 using TorroVia.Core.Models.Backup;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Backup
+namespace TorroVia.Chromium.Models.Backup
 {
-    internal class ChromeSettingBackupStrategy : FileBackupStrategyBase
+    public class ChromiumSettingBackupStrategy : FileBackupStrategyBase
     {
         /// <summary>
         /// Both preference files are copied, so a preference change can be undone from this backup.
@@ -15,7 +15,7 @@ namespace TorroVia.Chrome.Models.Backup
             "Secure Preferences"
         };
 
-        public ChromeSettingBackupStrategy(ICytaLin log) : base(BackupDataType.Settings, _files, log)
+        public ChromiumSettingBackupStrategy(ICytaLin log) : base(BackupDataType.Setting, _files, log)
         {
         }
     }

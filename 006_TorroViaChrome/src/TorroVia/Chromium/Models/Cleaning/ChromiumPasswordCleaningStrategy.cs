@@ -2,9 +2,9 @@ using TorroVia.Core.Enums;
 using TorroVia.Core.Models.Cleaning;
 using CytaLin.Commons.Interfaces;
 
-namespace TorroVia.Chrome.Models.Cleaning
+namespace TorroVia.Chromium.Models.Cleaning
 {
-    internal class ChromePasswordCleaningStrategy : TableCleaningStrategy
+    public class ChromiumPasswordCleaningStrategy : TableCleaningStrategy
     {
         /// <summary>
         /// Saved passwords are the rows of the "logins" table in the "Login Data" file.
@@ -14,7 +14,7 @@ namespace TorroVia.Chrome.Models.Cleaning
             new CleaningTable("Login Data", "logins")
         };
 
-        public ChromePasswordCleaningStrategy(ChromeBrowser browser, ICytaLin log) : base(browser, CleaningDataType.Passwords, _cleaningTables, log)
+        public ChromiumPasswordCleaningStrategy(ChromiumBrowserBase browser, ICytaLin log) : base(browser, CleaningDataType.Passwords, _cleaningTables, log)
         {
         }
     }
