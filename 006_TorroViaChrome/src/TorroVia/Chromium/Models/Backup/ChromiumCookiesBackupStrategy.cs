@@ -8,12 +8,14 @@ namespace TorroVia.Chromium.Models.Backup
     {
         /// <summary>
         /// The journal is copied with "Cookies" so the database and its pending writes are backed
-        /// up together.
+        /// up together; newer versions keep both in the Network folder.
         /// </summary>
         private static string[] _profileCookieFiles =
         {
             "Cookies",
-            "Cookies-journal"
+            "Cookies-journal",
+            "Network\\Cookies",
+            "Network\\Cookies-journal"
         };
 
         public ChromiumCookiesBackupStrategy(ICytaLin log) : base(BackupDataType.Cookie, _profileCookieFiles, log)

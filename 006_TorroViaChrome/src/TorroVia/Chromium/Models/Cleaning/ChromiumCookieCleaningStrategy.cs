@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using TorroVia.Core.Enums;
+using TorroVia.Core.Helpers;
 using TorroVia.Core.Interfaces;
 using TorroVia.Core.Models.Cleaning;
 using CytaLin.Commons.Interfaces;
@@ -8,15 +11,21 @@ namespace TorroVia.Chromium.Models.Cleaning
     public class ChromiumCookieCleaningStrategy : TableCleaningStrategy
     {
         /// <summary>
-        /// A single table, "cookies", in the profile file of the same name.
+        /// A single table, "cookies", in the profile file of the same name, which newer versions
+        /// keep in the Network folder. The rows of the protected cookie domains stay.
         /// </summary>
-        private static readonly CleaningTable[] _profileCookieTables =
+        private static CleaningTable[] GetProfileCookieTables(IAppSettings appSettings)
         {
-            new CleaningTable("Cookies", "cookies")
-        };
+            Func<string> whereClause = () => CookieHelper.BuildWhereClauseFromExcludedDomains(appSettings?.ProtectedCookieDomains?.Split(','), "host_key");
+            return new[]
+            {
+                new CleaningTable("Cookies", "cookies", whereClause),
+                new CleaningTable(Path.Combine("Network", "Cookies"), "cookies", whereClause)
+            };
+        }
 
         public ChromiumCookieCleaningStrategy(IBrowser browser, ICytaLin log, IAppSettings appSettings) : base(browser,
-            CleaningDataType.Cookies, _profileCookieTables, log)
+            CleaningDataType.Cookies, GetProfileCookieTables(appSettings), log)
         {
         }
     }
