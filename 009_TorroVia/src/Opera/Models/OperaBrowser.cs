@@ -81,7 +81,7 @@ namespace TorroVia.Opera.Models
         {
             // Marks the profile as default when its name matches the last used profile. A null
             // lastUsedProfile would throw here.
-            return new OperaProfile(name, Path.Combine(GetDefaultProfilesPath(), name), lastUsedProfile.Equals(name), log);
+            return new OperaProfile(name, Path.Combine(_profilesPath, name), lastUsedProfile.Equals(name), log);
         }
 
         public override string GetDefaultProfilesPath()

@@ -10,7 +10,7 @@ namespace TorroVia.Opera.Models.Backup
     /// </summary>
     public class OperaSettingBackupStrategy : FileBackupStrategyBase
     {
-        public OperaSettingBackupStrategy(ICytaLin log) : base(BackupDataType.Settings, files, log)
+        public OperaSettingBackupStrategy(ICytaLin log) : base(BackupDataType.Setting, files, log)
         {
         }
 
