@@ -43,7 +43,7 @@ namespace AntiBrowserSpy.Backup
         {
             // Name and title are overridden after loading so the backup shows its own name. The
             // fixed feature values are applied last, so they replace whatever the settings held.
-            AppInformation appInformation = AppInformationFactory.Create(Settings.Default.Properties);
+            AppInformation appInformation = AppInformationFactory.Create(AntiBrowserSpy.Properties.Settings.Default.Properties);
             appInformation.AppName = "AntiBrowserSpy Backup";
             appInformation.Title = "AntiBrowserSpy Backup";
             return EvaluateCompilerFeatureFlags(appInformation);

@@ -9,7 +9,7 @@ namespace AntiBrowserSpy.Backup.Service
     using TorroVia.Core.Endpoint;
     using TorroVia.Core.Interfaces;
 
-    using AntiBrowserSpy.Backup.Model;
+    using AntiBrowserSpy.Backup.ViewModel.ViewModels;
     using AntiBrowserSpy.Commons.Helpers;
     using AntiBrowserSpy.Commons.Model;
     using AntiBrowserSpy.Commons.Service;
@@ -29,7 +29,7 @@ namespace AntiBrowserSpy.Backup.Service
     /// <summary>
     /// Performs the scheduled backup and handles active-browser notifications.
     /// </summary>
-    public sealed class BackupExecutionService
+    internal sealed class BackupExecutionService
     {
         private readonly ILanguage _language;
         private readonly NotificationService _notificationService;
@@ -42,6 +42,7 @@ namespace AntiBrowserSpy.Backup.Service
         private readonly ScheduledBackupSettings _scheduledBackupSettings;
 
         private readonly BrowserActiveNotificationViewModel.Factory _createBrowserActiveNotificationVm;
+        private readonly BackupFinishedNotificationViewModel _backupFinishedNotificationViewModel;
 
         private readonly Dispatcher _dispatcher;
 
@@ -52,7 +53,8 @@ namespace AntiBrowserSpy.Backup.Service
             IBrowserFactory browserFactory,
             BackupService backupService,
             StorageEndpoint<ScheduledBackupSettings> scheduledBackupSettingsEndPoint,
-            BrowserActiveNotificationViewModel.Factory createBrowserActiveNotificationVm)
+            BrowserActiveNotificationViewModel.Factory createBrowserActiveNotificationVm,
+            BackupFinishedNotificationViewModel backupFinishedNotificationViewModel)
         {
             _dispatcher = dispatcher;
 
@@ -69,6 +71,7 @@ namespace AntiBrowserSpy.Backup.Service
             _scheduledBackupSettings = _scheduledBackupSettingsEndPoint.Read();
 
             _createBrowserActiveNotificationVm = createBrowserActiveNotificationVm;
+            _backupFinishedNotificationViewModel = backupFinishedNotificationViewModel;
         }
 
         /// <summary>
@@ -135,8 +138,8 @@ namespace AntiBrowserSpy.Backup.Service
                     {
                         switch (result)
                         {
-                            case BrowserActiveNotificationResult.CloseBrowser:
-                            case BrowserActiveNotificationResult.ContinueAnyway:
+                            case BrowserActiveNotificationResult.Close:
+                            case BrowserActiveNotificationResult.AllBrowserClosed:
                                 // ToList takes a snapshot of the open browsers before any is
                                 // closed. Without it, IsActive would be re-evaluated while
                                 // iterating.
@@ -168,6 +171,7 @@ namespace AntiBrowserSpy.Backup.Service
                         {
                             _backupService.CreateBackup(browsers.Where(bro => !bro.IsActive()).ToList(), _scheduledBackupSettings.GetDecryptedPassword(), true);
                             _scheduledBackupSettings.TaskCompletedOnAllBrowsers = browsers.All(x => !x.IsActive());
+                            _scheduledBackupSettingsEndPoint.Write(_scheduledBackupSettings);
                             ShowBackupFinishedNotification();
                         }
                         else
@@ -194,7 +198,10 @@ namespace AntiBrowserSpy.Backup.Service
             {
                 int messageId = new Random().Next();
 
-                BackupFinishedNotification customNotification = new BackupFinishedNotification();
+                BackupFinishedNotification customNotification = new BackupFinishedNotification()
+                {
+                    DataContext = _backupFinishedNotificationViewModel
+                };
 
                 // The app shuts down only when this finished notification closes, so it is the
                 // last step of every run that reaches it.
