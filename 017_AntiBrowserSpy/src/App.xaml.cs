@@ -23,7 +23,6 @@ using AntiBrowserSpy.Helpers;
 using AntiBrowserSpy.Model.Events;
 using AntiBrowserSpy.Services;
 using AntiBrowserSpy.View.Windows;
-using AntiBrowserSpy.ViewModels.Windows;
 using Autofac;
 using Easy.MessageHub;
 
@@ -48,7 +47,7 @@ public partial class App
     protected override bool IsSplashScreenEnabled => true;
 
     protected override AppInformation CreateAppInformation() => EvaluateCompilerFeatureFlags(
-        AppInformationFactory.Create(Properties.Settings.Default.Properties));
+        AppInformationFactory.Create(AntiBrowserSpy.Properties.Settings.Default.Properties));
 
     protected override Window CreateMainWindow() => new MainWindow();
 

@@ -8,6 +8,17 @@ using System.Text;
 
 namespace AlbeLix.Helpers
 {
+    public static class DoubleExtensions
+    {
+        /// <summary>
+        /// Whether both values are equal when rounded to the given number of decimals.
+        /// </summary>
+        public static bool Equals(this double value, double other, int decimals)
+        {
+            return Math.Round(value, decimals) == Math.Round(other, decimals);
+        }
+    }
+
     public static class InternetHelper
     {
         /// <summary>

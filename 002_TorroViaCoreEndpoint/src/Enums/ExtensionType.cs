@@ -2,8 +2,6 @@ namespace TorroVia.Core.Enums
 {
     public enum ExtensionType
     {
-        AntiUrlSpy,
-        StealthBrowser,
-        StealthFox
+        StealthBrowser
     }
 }

@@ -18,7 +18,7 @@ public static class OptimizationHelper
     /// <summary>
     /// Every given browser needs a backup containing its data that is less than 7 days old.
     /// </summary>
-    public static bool HasCurrentBackup(BackupService backupService, List<BrowserViewModel> browserViewModels)
+    public static bool HasCurrentBackup(this BackupService backupService, List<BrowserViewModel> browserViewModels)
     {
         var allBackups = backupService.GetBackups();
 

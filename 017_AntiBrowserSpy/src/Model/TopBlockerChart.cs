@@ -1,4 +1,5 @@
 using AlbeLix.Extensions;
+using AlbeLix.Extensions.System.ComponentModel;
 using LiveCharts;
 using LiveCharts.Wpf;
 using System.Collections.Generic;

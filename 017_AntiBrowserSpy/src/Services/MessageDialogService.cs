@@ -134,11 +134,11 @@ public sealed class MessageDialogService
         return await ShowMessage();
     }
 
-    public async Task<MessageBoxResult> ShowActiveBrowserMessage(DateTime timeStamp, List<BrowserViewModel> browserViewModels, string password, MessageActionType messageActionType)
+    public async Task<MessageBoxResult> ShowActiveBrowserMessage(DateTime timeStamp, List<BrowserViewModel> browserViewModels, string password = "", MessageActionType actionType = default)
     {
         // The password is passed through to the dialog view model as is; this service neither
         // checks nor keeps it.
-        var vm = _createBrowserActiveVm.Invoke(timeStamp, browserViewModels, password, messageActionType, _messageViewModel.CloseMessageView);
+        var vm = _createBrowserActiveVm.Invoke(timeStamp, browserViewModels, password, actionType, _messageViewModel.CloseMessageView);
 
         var p = new BrowserActiveView() { DataContext = vm };
         vm.View = p;

@@ -26,7 +26,7 @@ namespace AntiBrowserSpy.Model.Events
         /// </summary>
         public RecommendationChangedEvent(CleaningDataType cleaningDataType)
         {
-            RecommendationChangeType = RecommendationChangeType.Cleanings;
+            RecommendationChangeType = RecommendationChangeType.Cleaning;
             CleaningDataType = cleaningDataType;
         }
     }

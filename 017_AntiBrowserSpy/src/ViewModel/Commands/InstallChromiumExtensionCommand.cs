@@ -4,6 +4,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using TorroVia.Core.Enums;
 using AlbeLix.Extensions;
+using AlbeLix.Extensions.System.Threading.Tasks;
 using AbLanguage.Interface;
 using AbLog.Commons.Interfaces;
 using AntiBrowserSpy.Helpers;
@@ -116,7 +117,7 @@ namespace AntiBrowserSpy.ViewModel.Commands
                 case BrowserType.Opera:
                     return GetOperaPages();
 
-                case BrowserType.MsEdge:
+                case BrowserType.Edge:
                     return GetEdgePages();
 
                 default:

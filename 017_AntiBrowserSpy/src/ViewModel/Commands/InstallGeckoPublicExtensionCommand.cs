@@ -9,6 +9,7 @@ using AntiBrowserSpy.Model.Events;
 using AntiBrowserSpy.ViewModel.ViewModels;
 using Easy.MessageHub;
 using AlbeLix.Extensions;
+using AlbeLix.Extensions.System.Threading.Tasks;
 using AntiBrowserSpy.Services;
 
 namespace AntiBrowserSpy.ViewModel.Commands

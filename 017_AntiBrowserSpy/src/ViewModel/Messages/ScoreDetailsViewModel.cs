@@ -71,7 +71,7 @@ namespace AntiBrowserSpy.ViewModel.Messages
             return (x) =>
             {
                 // When no browser was chosen, the menu group opens without a preselected browser.
-                MessageHub.PublishOnUIThread(new ShowMenuGroupEvent(MenuGroup.Settings, browserToShow?.BrowserType.ToString()));
+                MessageHub.PublishOnUIThread(new ShowMenuGroupEvent(MenuGroup.Setting, browserToShow?.BrowserType.ToString()));
                 _closeMessageViewAction();
             };
         }

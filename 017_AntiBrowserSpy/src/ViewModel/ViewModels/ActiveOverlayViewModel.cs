@@ -3,7 +3,6 @@ using AlbeLix.Commands;
 using AntiBrowserSpy.Model.Events;
 using AntiBrowserSpy.Services;
 using AntiBrowserSpy.ViewModel.Messages;
-using AntiBrowserSpy.ViewModel.Messages.Celebration;
 using Easy.MessageHub;
 using System;
 using System.Collections.Generic;

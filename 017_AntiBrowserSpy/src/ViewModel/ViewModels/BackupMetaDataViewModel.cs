@@ -11,8 +11,6 @@ using AntiBrowserSpy.Helpers;
 using AntiBrowserSpy.Model;
 using AntiBrowserSpy.Model.Events;
 using AntiBrowserSpy.Services;
-using AntiBrowserSpy.ViewModel.FormModels;
-using AntiBrowserSpy.ViewModel.ViewModels.Common;
 using Autofac.Features.Indexed;
 using Easy.MessageHub;
 using System;

@@ -11,7 +11,6 @@ using AntiBrowserSpy.Commons.Model;
 using AntiBrowserSpy.Helpers;
 using AntiBrowserSpy.Model.Events;
 using AntiBrowserSpy.Services;
-using AntiBrowserSpy.ViewModel.ViewModels.Common;
 using Easy.MessageHub;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using TorroVia.Core.Interfaces;
 using TorroVia.Core.Service;
 using AlbeLix.Commands;
 using AlbeLix.Extensions.System.Threading.Tasks;
-using AlbeLix.Utils;
 using AbLanguage.Interface;
 using AbLog.Commons.Interfaces;
 using AntiBrowserSpy.Helpers;
@@ -132,7 +131,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         {
             // Only recommendation changes for this data type matter; this fires for every browser
             // that has this data type.
-            if (message.RecommendationChangeType == RecommendationChangeType.Recommendation
+            if (message.RecommendationChangeType == RecommendationChangeType.Cleaning
                 && message.CleaningDataType == _cleaningStrategy.CleaningDataType)
             {
                 Refresh();

@@ -2,6 +2,7 @@ using TorroVia.Core.Enums;
 using TorroVia.Core.Interfaces;
 using AlbeLix.Commands;
 using AlbeLix.Extensions;
+using AlbeLix.Extensions.System.Threading.Tasks;
 using AbLanguage.Interface;
 using AbLanguage.Model;
 using AbLog.Commons.Interfaces;
@@ -98,7 +99,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         /// For TrackingProtection the children only count when the parent is in its custom mode;
         /// for every other type any child makes this a parent.
         /// </summary>
-        public bool IsParent => Children.Count > 0 && (_setting.SettingType != SettingType.TrackingProtection || TrackingProtectionSettingIsCustom());
+        public bool IsParent => Children.Count > 0 && (_setting.SettingType != SettingType.GeckoTrackingProtection || TrackingProtectionSettingIsCustom());
 
         #endregion Properties
 
@@ -312,7 +313,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         {
             if (BrowserViewModel.BrowserType == BrowserType.FirefoxDeveloper || BrowserViewModel.BrowserType == BrowserType.FirefoxPrivate)
             {
-                if (_setting.SettingType == SettingType.TrackingProtection)
+                if (_setting.SettingType == SettingType.GeckoTrackingProtection)
                 {
                     // In these browsers, value 2 of TrackingProtection is treated as the custom
                     // mode that shows the child settings.

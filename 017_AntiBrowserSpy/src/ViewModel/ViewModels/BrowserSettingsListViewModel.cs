@@ -38,7 +38,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
 
         private void OnShowMenuGroup(ShowMenuGroupEvent message)
         {
-            if (message.MenuGroup != MenuGroup.Browser)
+            if (message.MenuGroup != MenuGroup.Setting)
             {
                 return;
             }

@@ -19,7 +19,6 @@ using AntiBrowserSpy.Helpers;
 using AntiBrowserSpy.Model;
 using AntiBrowserSpy.Model.Events;
 using AntiBrowserSpy.Services;
-using AntiBrowserSpy.Services.Interfaces;
 using AntiBrowserSpy.ViewModel.ViewModels.Interfaces;
 using Autofac;
 using Easy.MessageHub;

@@ -19,7 +19,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         public int Count { get => _count; set => SetProperty(ref _count, value); }
         public ICommand GoToDetailsCommand { get; }
 
-        public CookieDetailViewModel(BrowserType browserType, string cookie, Action<object> goToDetailsAction)
+        public CookieDetailViewModel(BrowserType browserType, string cookie, Action<object> goToDetailsAction = null)
         {
             BrowserType = browserType;
             Name = cookie;

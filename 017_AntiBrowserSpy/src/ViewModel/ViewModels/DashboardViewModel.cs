@@ -15,7 +15,6 @@ using AntiBrowserSpy.Commons.Services;
 using AntiBrowserSpy.Helpers;
 using AntiBrowserSpy.Model;
 using AntiBrowserSpy.Model.Events;
-using AntiBrowserSpy.Model.Theme;
 using AntiBrowserSpy.Services;
 using Easy.MessageHub;
 using System;

@@ -2,13 +2,13 @@ using TorroVia.Core.Enums;
 using TorroVia.Core.Service;
 using AlbeLix.Commands;
 using AlbeLix.Extensions;
+using AlbeLix.Extensions.System.Threading.Tasks;
 using AlbeLix.Helpers;
 using AbLog.Commons.Interfaces;
 using AntiBrowserSpy.Commons.Interfaces;
 using AntiBrowserSpy.Model;
 using AntiBrowserSpy.Model.Events;
 using AntiBrowserSpy.Services;
-using AntiBrowserSpy.ViewModel.Messages.Celebration;
 using Autofac;
 using Easy.MessageHub;
 using System;
@@ -18,7 +18,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TorroVia.Core.Interfaces;
-using AntiBrowserSpy.Model.Entities;
 using AntiBrowserSpy.Helpers;
 
 namespace AntiBrowserSpy.ViewModel.ViewModels

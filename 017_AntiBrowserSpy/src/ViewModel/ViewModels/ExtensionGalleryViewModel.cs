@@ -71,12 +71,12 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         public bool IsExtensionActiveForBrowserType(ExtensionType extensionType, BrowserType browserType)
         {
             // AntiURLSpy/StealthBrowser on Chromium based browsers is handled by the guard
-            if (extensionType == ExtensionType.AntiUrlSpy)
+            if (extensionType == ExtensionType.StealthBrowser)
             {
                 switch (browserType)
                 {
-                    case BrowserType.MicrosoftEdge:
-                    case BrowserType.GoogleChrome:
+                    case BrowserType.Edge:
+                    case BrowserType.Chrome:
                     case BrowserType.GoogleChromeCanary:
                     case BrowserType.Chromium:
                     case BrowserType.ChromiumPortable:
@@ -139,9 +139,8 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
                     });
 
             var extList = new List<IExtension>();
-            // Only AntiUrlSpy extensions are created, so other ExtensionType values get view
-            // models with an empty extension map.
-            CreateExtensionBases(ref extList, ExtensionType.AntiUrlSpy, null, _sbFirefoxExtensionID, providers);
+            // Only StealthBrowser extensions are created.
+            CreateExtensionBases(ref extList, ExtensionType.StealthBrowser, null, _sbFirefoxExtensionID, providers);
 
             // The dictionary is replaced rather than cleared, so readers between rebuilds see
             // either the old map or the new one.
@@ -175,8 +174,8 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
             {
                 switch (browserType)
                 {
-                    case BrowserType.MicrosoftEdge:
-                    case BrowserType.GoogleChrome:
+                    case BrowserType.Edge:
+                    case BrowserType.Chrome:
                     case BrowserType.GoogleChromeCanary:
                     case BrowserType.Chromium:
                     case BrowserType.ChromiumPortable:
@@ -238,8 +237,8 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
 
             switch (extension.GetBrowserType())
             {
-                case BrowserType.MicrosoftEdge:
-                case BrowserType.GoogleChrome:
+                case BrowserType.Edge:
+                case BrowserType.Chrome:
                 case BrowserType.GoogleChromeCanary:
                 case BrowserType.Chromium:
                 case BrowserType.ChromiumPortable:

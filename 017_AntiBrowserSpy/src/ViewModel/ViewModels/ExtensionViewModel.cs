@@ -91,12 +91,12 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         private static bool ProvideGuardViewModel(IExtension extension)
         {
             // The StealthBrowserExtension is handled by the guard
-            if (extension.GetExtensionType() == ExtensionType.AntiUrlSpy)
+            if (extension.GetExtensionType() == ExtensionType.StealthBrowser)
             {
                 switch (extension.GetBrowserType())
                 {
-                    case BrowserType.MicrosoftEdge:
-                    case BrowserType.GoogleChrome:
+                    case BrowserType.Edge:
+                    case BrowserType.Chrome:
                     case BrowserType.GoogleChromeCanary:
                     case BrowserType.Chromium:
                     case BrowserType.ChromiumPortable:

@@ -3,24 +3,20 @@ using AlbeLix.Models;
 using AbLog.Commons.Interfaces;
 using AntiBrowserSpy.Commons.Helpers;
 using AntiBrowserSpy.Commons.Interfaces;
-using AntiBrowserSpy.Commons.Interfaces.Services;
 using AntiBrowserSpy.Commons.Services;
 using AntiBrowserSpy.Helpers;
 using AntiBrowserSpy.Model;
 using AntiBrowserSpy.Model.Events;
 using AntiBrowserSpy.Services;
 using AntiBrowserSpy.ViewModel.ViewModels.Interfaces;
-using AntiBrowserSpy.ViewModel.ViewModels.Settings;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using TorroVia.Core.BrowserDefinitions;
 using TorroVia.Core.Enums;
 using TorroVia.Core.Interfaces;
 using TorroVia.Core.Service;
-using AntiBrowserSpy.ViewModel.ViewModels.Login;
 using Easy.MessageHub;
 
 namespace AntiBrowserSpy.ViewModel.ViewModels

@@ -12,7 +12,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
-using AntiBrowserSpy.Commons.Interfaces.Services;
 using Easy.MessageHub;
 
 namespace AntiBrowserSpy.ViewModel.ViewModels

@@ -83,7 +83,7 @@ public sealed class RecommendationCleaningViewModel : AntiBrowserSpyBaseViewMode
     {
         // Only cleaning changes for this row's own data type matter; other kinds and other data
         // types are ignored.
-        if (message.RecommendationChangeType != RecommendationChangedEvent.RecommendationChangeTypes.Cleaning ||
+        if (message.RecommendationChangeType != RecommendationChangeType.Cleaning ||
             message.CleaningDataType != CleaningDataType)
         {
             return;

@@ -343,8 +343,8 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         private void OnRecommendationChange(RecommendationChangedEvent message)
         {
             // Only cleanup tasks show recommended data, so a backup instance ignores
-            // recommendation changes. Only a received recommendation triggers a rebuild.
-            if (_scheduledCleanupSettings != null && message.RecommendationChangeType == RecommendationChangeType.Received)
+            // recommendation changes. Only a cleaning recommendation triggers a rebuild.
+            if (_scheduledCleanupSettings != null && message.RecommendationChangeType == RecommendationChangeType.Cleaning)
             {
                 //refresh current view
                 RefreshFromCleanupSettings();

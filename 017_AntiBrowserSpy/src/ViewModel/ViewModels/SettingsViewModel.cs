@@ -9,7 +9,6 @@ using AlbeLix.Helpers;
 using AlbeLix.Interfaces;
 using AlbeLix.Models;
 using AbDefault.ViewModel.ViewModels.Settings;
-using AbDefault.ViewModel.ViewModels.Shell;
 using AbLanguage.Interface;
 using AbLog.Commons.Interfaces;
 using AntiBrowserSpy.Commons.Model;

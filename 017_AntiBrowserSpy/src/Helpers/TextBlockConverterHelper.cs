@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-namespace AntiBrowserSpy.Helper
+namespace AntiBrowserSpy.Helpers
 {
     internal static class TextBlockConverterHelper
     {

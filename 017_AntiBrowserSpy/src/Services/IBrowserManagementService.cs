@@ -2,7 +2,7 @@ using TorroVia.Core.Enums;
 using AntiBrowserSpy.ViewModel.ViewModels;
 using System.Collections.Generic;
 
-namespace AntiBrowserSpy.Service
+namespace AntiBrowserSpy.Services
 {
     public interface IBrowserManagementService
     {

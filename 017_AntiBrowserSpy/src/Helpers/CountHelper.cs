@@ -2,7 +2,7 @@ using AntiBrowserSpy.ViewModel.ViewModels;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace AntiBrowserSpy.Helper
+namespace AntiBrowserSpy.Helpers
 {
     internal static class CountHelper
     {

@@ -1,0 +1,27 @@
+// The namespaces that the files without using lines (Services/) rely on.
+global using System;
+global using System.Collections;
+global using System.Collections.Generic;
+global using System.Linq;
+global using System.Threading.Tasks;
+global using System.Windows;
+global using Easy.MessageHub;
+global using AbLog.Commons.Interfaces;
+global using AbLanguage.Interface;
+global using AbGui.Controls.Dialogs.AbMessageBox;
+global using AbTelemetry;
+global using TorroVia.Core.Enums;
+global using TorroVia.Core.Interfaces;
+global using TorroVia.Core.Service;
+global using TorroVia.Core.Endpoint;
+global using AntiBrowserSpy.Commons.Enums;
+global using AntiBrowserSpy.Commons.Model;
+global using AntiBrowserSpy.Commons.Interfaces;
+global using AntiBrowserSpy.Commons.Helpers;
+global using AntiBrowserSpy.Helpers;
+global using AntiBrowserSpy.Model;
+global using AntiBrowserSpy.Model.Pedantic;
+global using AntiBrowserSpy.Model.Events;
+global using AntiBrowserSpy.ViewModel.ViewModels;
+global using AntiBrowserSpy.ViewModel.Messages;
+global using AntiBrowserSpy.View.Messages;

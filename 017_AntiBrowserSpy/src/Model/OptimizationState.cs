@@ -1,0 +1,9 @@
+namespace AntiBrowserSpy.Model
+{
+    public enum OptimizationState
+    {
+        Open,
+        Running,
+        Finished
+    }
+}
