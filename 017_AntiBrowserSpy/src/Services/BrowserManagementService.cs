@@ -29,11 +29,14 @@ namespace AntiBrowserSpy.Services
         private void InitializeBrowsers()
         {
             // Enum.GetValues gives every value of BrowserType, so adding a value to the enum adds
-            // a view model without other changes.
+            // a view model without other changes. A type the factory does not build is skipped.
             foreach (BrowserType val in Enum.GetValues(typeof(BrowserType)))
             {
                 IBrowser browser = _browserFactory.CreateBrowser(val);
-                _browserViewModels.Add(_createBrowserViewModel(browser));
+                if (browser != null)
+                {
+                    _browserViewModels.Add(_createBrowserViewModel(browser));
+                }
             }
         }
         #endregion

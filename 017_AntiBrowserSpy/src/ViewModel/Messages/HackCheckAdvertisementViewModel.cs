@@ -34,7 +34,7 @@ namespace AntiBrowserSpy.ViewModel.Messages
             // browser fails.
             AbTelemetryFacade.AddLocalEventTelemetry("advertisement", "hackcheck_buy_button_clicked");
             // Opens the link with the system's default handler for web addresses.
-            Process.Start(_url);
+            Process.Start(new ProcessStartInfo(_url) { UseShellExecute = true });
         }
     }
 }

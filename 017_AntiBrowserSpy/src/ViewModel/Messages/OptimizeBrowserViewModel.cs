@@ -71,7 +71,7 @@ namespace AntiBrowserSpy.ViewModel.Messages
 
         public void GoToExtensionView()
         {
-            MessageHub.PublishOnUIThread(new ShowViewEvent("ExtensionGallery"));
+            MessageHub.PublishOnUIThread(new ShowViewEvent("ExtensionGalleryView"));
             _closeMessageViewAction();
         }
 

@@ -118,7 +118,7 @@ namespace AntiBrowserSpy.ViewModel.Messages
                 }
                 else
                 {
-                    MessageHub.PublishOnUIThread(new ShowViewEvent("ExtensionGallery"));
+                    MessageHub.PublishOnUIThread(new ShowViewEvent("ExtensionGalleryView"));
                     _closeMessageViewAction();
                 }
             };

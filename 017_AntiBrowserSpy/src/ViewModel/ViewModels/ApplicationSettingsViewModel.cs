@@ -192,7 +192,7 @@ public sealed class ApplicationSettingsViewModel : AntiBrowserSpyBaseViewModel
 
     private void OpenBackupPath(object? obj)
     {
-        System.Diagnostics.Process.Start(BackupPath);
+        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(BackupPath) { UseShellExecute = true });
     }
 
     private async Task StartAssistant()

@@ -148,7 +148,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         
         private void OnShowView(ShowViewEvent message)
         {
-            if(message.ViewName == "BackupSchedulerViewModel")
+            if(message.ViewName == "BackupSchedulerView")
             {
                 Init();
             }

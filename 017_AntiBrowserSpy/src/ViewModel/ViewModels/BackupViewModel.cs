@@ -158,7 +158,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
 
         private void OpenBackupPath(object obj)
         {
-            Process.Start(_appSettings.BackupPath);
+            Process.Start(new ProcessStartInfo(_appSettings.BackupPath) { UseShellExecute = true });
         }
 
         private void GoToSettings(object obj)

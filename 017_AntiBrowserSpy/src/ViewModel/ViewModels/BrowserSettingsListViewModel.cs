@@ -63,11 +63,14 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
 
             foreach (BrowserType value in Enum.GetValues(typeof(BrowserType)))
             {
-                // Runs for every BrowserType, installed or not, so the factory may receive
-                // whatever the service returns for a missing browser.
+                // Runs for every BrowserType, installed or not; a type the service has no browser
+                // for is skipped.
                 var browserViewModel = _browserManagementService.GetBrowserViewModelByBrowserType(value);
 
-                _settingListViewModels.Add(value, _settingListVmFactory(browserViewModel));
+                if (browserViewModel != null)
+                {
+                    _settingListViewModels.Add(value, _settingListVmFactory(browserViewModel));
+                }
             }
         }
 

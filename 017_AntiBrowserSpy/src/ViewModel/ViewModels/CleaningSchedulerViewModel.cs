@@ -129,7 +129,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         {
             // The view name must match this exact string, or the screen is not reloaded from disk
             // when it is shown.
-            if (message.ViewName == "CleaningSchedulerViewModel")
+            if (message.ViewName == "CleaningSchedulerView")
             {
                 Init();
             }

@@ -84,7 +84,10 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
             foreach (BrowserType browserType in Enum.GetValues(typeof(BrowserType)))
             {
                 var browserViewModel = _browserManagementService.GetBrowserViewModelByBrowserType(browserType);
-                _cleaningListViewModels.Add(browserType, _createCleaningListVm(browserViewModel));
+                if (browserViewModel != null)
+                {
+                    _cleaningListViewModels.Add(browserType, _createCleaningListVm(browserViewModel));
+                }
             }
         }
 

@@ -116,7 +116,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         private void OnShowView(ShowViewEvent message)
         {
             // Clears the password fields only when this screen itself is shown.
-            if (message.ViewName == nameof(DoCompleteBackupViewModel))
+            if (message.ViewName == "DoCompleteBackupView")
             {
                 ResetPassword();
             }

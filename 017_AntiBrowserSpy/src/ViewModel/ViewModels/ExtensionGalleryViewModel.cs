@@ -189,10 +189,9 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
                         extList.Add(new ExtensionBase(extensionType, firefoxExtensionID, providers.FindAll(b => b.GetBrowserType().Equals(browserType))));
 #pragma warning restore 618
                         break;
-                    // Any browser type outside the Chromium and Firefox families aborts the whole
-                    // rebuild, including the constructor.
+                    // A browser type outside the Chromium and Firefox families has no extension.
                     default:
-                        throw new ArgumentOutOfRangeException(nameof(providers), $"Provider list contains unsupported BrowserType {browserType} for creating ExtensionBase");
+                        break;
                 }
             }
         }
@@ -257,7 +256,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         {
             // Refreshing on each show lets rows pick up installs made outside the app while the
             // view was hidden.
-            if (message.ViewName == nameof(ExtensionGalleryViewModel))
+            if (message.ViewName == "ExtensionGalleryView")
             {
                 MessageHub.PublishOnUIThread(new RefreshExtensionStatusEvent());
             }

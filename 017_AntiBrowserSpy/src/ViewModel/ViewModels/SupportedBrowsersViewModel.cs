@@ -36,7 +36,7 @@ public sealed class SupportedBrowsersViewModel : BaseViewModel
         _language = language;
         _browserManagementService = browserManagementService;
         // The query is lazy, so each enumeration asks the service again for every enum value.
-        SupportedBrowsers = ((BrowserType[])Enum.GetValues(typeof(BrowserType))).Select(t => _browserManagementService.GetBrowserViewModelByBrowserType(t));
+        SupportedBrowsers = ((BrowserType[])Enum.GetValues(typeof(BrowserType))).Select(t => _browserManagementService.GetBrowserViewModelByBrowserType(t)).Where(x => x != null);
         InstallBrowserCommand = new RelayCommandGeneric<string>(LaunchBrowserDownloadUrl);
         BuildSupportedBrowsersText();
         // Rebuilt on language change because both the names and the joining word are translated.
@@ -46,7 +46,7 @@ public sealed class SupportedBrowsersViewModel : BaseViewModel
     /// <summary>
     /// The URL is passed straight to the shell, which opens it with the default handler.
     /// </summary>
-    private void LaunchBrowserDownloadUrl(string url) => Process.Start(url);
+    private void LaunchBrowserDownloadUrl(string url) => Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
 
     private void BuildSupportedBrowsersText()
     {
