@@ -1,5 +1,4 @@
 using System.IO;
-using Microsoft.Data.Sqlite;
 using TorroVia.Brave.Models;
 using TorroVia.Chrome.Models;
 using TorroVia.Core.Endpoint;
@@ -66,24 +65,10 @@ namespace AntiBrowserSpy.Tests.Chromium
         public void CreateDatabase(string relativePath, params string[] statements)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(File(relativePath)));
-            using var connection = new SqliteConnection($"Data Source={File(relativePath)};Pooling=False");
-            connection.Open();
-            foreach (var statement in statements)
-            {
-                using var command = connection.CreateCommand();
-                command.CommandText = statement;
-                command.ExecuteNonQuery();
-            }
+            TestDatabase.Run(File(relativePath), statements);
         }
 
-        public long Count(string relativePath, string query)
-        {
-            using var connection = new SqliteConnection($"Data Source={File(relativePath)};Pooling=False");
-            connection.Open();
-            using var command = connection.CreateCommand();
-            command.CommandText = query;
-            return (long)command.ExecuteScalar();
-        }
+        public long Count(string relativePath, string query) => TestDatabase.Count(File(relativePath), query);
 
         public void Dispose() => Folder.Dispose();
 

@@ -1,5 +1,4 @@
 using System.IO;
-using Microsoft.Data.Sqlite;
 using TorroVia.Core.Endpoint;
 using TorroVia.Core.Interfaces;
 using TorroVia.Core.Models.Storage;
@@ -49,24 +48,10 @@ namespace AntiBrowserSpy.Tests.Gecko
         /// </summary>
         public void CreateDatabase(string fileName, params string[] statements)
         {
-            using var connection = new SqliteConnection($"Data Source={Path.Combine(ProfilePath, fileName)};Pooling=False");
-            connection.Open();
-            foreach (var statement in statements)
-            {
-                using var command = connection.CreateCommand();
-                command.CommandText = statement;
-                command.ExecuteNonQuery();
-            }
+            TestDatabase.Run(Path.Combine(ProfilePath, fileName), statements);
         }
 
-        public long Count(string fileName, string query)
-        {
-            using var connection = new SqliteConnection($"Data Source={Path.Combine(ProfilePath, fileName)};Pooling=False");
-            connection.Open();
-            using var command = connection.CreateCommand();
-            command.CommandText = query;
-            return (long)command.ExecuteScalar();
-        }
+        public long Count(string fileName, string query) => TestDatabase.Count(Path.Combine(ProfilePath, fileName), query);
 
         public void Dispose() => Folder.Dispose();
 
