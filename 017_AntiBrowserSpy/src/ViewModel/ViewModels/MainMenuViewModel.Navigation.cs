@@ -46,7 +46,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
                 return;
             }
 
-            var isSettingsView = System.Array.IndexOf(_settingsViews, message.ViewName) >= 0;
+            var isSettingsView = _settingsViews.Contains(message.ViewName);
             ShowSettings = isSettingsView;
             SettingsChecked = isSettingsView;
 
