@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Threading;
 using AbLanguage.Interface;
 using AbLog.Commons.Interfaces;
@@ -60,14 +61,23 @@ namespace AntiBrowserSpy.Commons.Composition
 
         /// <summary>
         /// StorageEndpoint&lt;T&gt;.Factory(fileName) gives a store in the data folder, and
-        /// BackupEndpoint.Factory(backupPath) a backup folder.
+        /// BackupEndpoint.Factory(backupPath) a backup folder. The store factory builds the store
+        /// itself, so a program may register its store as StorageEndpoint&lt;T&gt; through it.
         /// </summary>
         public static void RegisterTorroViaFactoryTypes(this ContainerBuilder builder)
         {
             builder.RegisterGeneric(typeof(StorageEndpoint<>))
                 .WithParameter((parameter, _) => parameter.Name == "sourceFolder", (_, context) => GetDataFolder(context.Resolve<AppSettings>()));
+            builder.RegisterGeneric((context, types) => typeof(ContainerBuilderExtensions)
+                    .GetMethod(nameof(CreateStorageFactory), BindingFlags.NonPublic | BindingFlags.Static)
+                    .MakeGenericMethod(types)
+                    .Invoke(null, new object[] { context.Resolve<IAbLog>(), GetDataFolder(context.Resolve<AppSettings>()) }))
+                .As(typeof(StorageEndpoint<>.Factory));
             builder.RegisterType<BackupEndpoint>();
         }
+
+        private static StorageEndpoint<T>.Factory CreateStorageFactory<T>(IAbLog log, string dataFolder) where T : new() =>
+            fileName => new StorageEndpoint<T>(log, dataFolder, fileName);
 
         /// <summary>
         /// The TorroVia services, one each: browser paths, recommendations and cookie statistics in

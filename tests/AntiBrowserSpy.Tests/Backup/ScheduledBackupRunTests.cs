@@ -7,6 +7,7 @@ using AntiBrowserSpy.Commons.Model;
 using AntiBrowserSpy.Commons.ViewModel.ViewModels;
 using AntiBrowserSpy.Tests.Commons;
 using Autofac;
+using TorroVia.Core.Endpoint;
 using TorroVia.Core.Enums;
 using TorroVia.Core.Interfaces;
 using TorroVia.Core.Models.Backup;
@@ -32,6 +33,19 @@ namespace AntiBrowserSpy.Tests.Backup
 
         private static List<BrowserType> BackedUp(ProgramContainer program) =>
             program.Container.Resolve<BackupService>().GetBackups().SelectMany(b => b.BrowserVersions.Keys).OrderBy(t => t).ToList();
+
+        [Fact]
+        public void TheStoreTheBootstrappersRegisterIsBackupSettingsInTheDataFolder()
+        {
+            using var program = new ProgramContainer(builder =>
+                builder.Register(ctx => ctx.Resolve<StorageEndpoint<ScheduledBackupSettings>.Factory>().Invoke("BackupSettings.json")).SingleInstance());
+
+            var store = program.Container.Resolve<StorageEndpoint<ScheduledBackupSettings>>();
+
+            Assert.True(store.Write(new ScheduledBackupSettings { TaskActive = true, BrowserTypes = { BrowserType.Firefox } }));
+            Assert.True(File.Exists(program.DataFolder.File("BackupSettings.json")));
+            Assert.Equal(new[] { BrowserType.Firefox }, store.Read().BrowserTypes);
+        }
 
         [Fact]
         public void ARunBacksUpTheChosenInstalledBrowsersWithTheStoredPassword()

@@ -35,7 +35,8 @@ namespace AntiBrowserSpy.Tests.Commons
         public AppSettings Settings { get; }
         public IContainer Container { get; }
 
-        public ProgramContainer()
+        /// <param name="register">Registrations a program's Bootstrapper adds to Composition's.</param>
+        public ProgramContainer(Action<ContainerBuilder> register = null)
         {
             Settings = new AppSettings(DataFolder.File("Settings.json"));
             var appInformation = new AppInformation { CompanyName = "Obrotia", AppName = "AntiBrowserSpy Backup", Title = "AntiBrowserSpy Backup" };
@@ -47,6 +48,7 @@ namespace AntiBrowserSpy.Tests.Commons
             builder.RegisterTorroViaFactoryTypes();
             builder.RegisterTorroViaServices();
             builder.RegisterType<BrowserActiveNotificationViewModel>();
+            register?.Invoke(builder);
             Container = builder.Build();
         }
 
