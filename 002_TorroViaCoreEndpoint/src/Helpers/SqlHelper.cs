@@ -16,6 +16,7 @@ namespace TorroVia.Core.Helpers
     {
         private static readonly List<object> _parameterValues = new List<object>();
         private static readonly Regex _parameterName = new Regex(@"\$value(\d+)\b");
+        private const int _sqliteDbConfigDqsDml = 1013;
 
         /// <summary>
         /// The name of the parameter that stands for the value, e.g. $value0; one name per value.
@@ -45,6 +46,8 @@ namespace TorroVia.Core.Helpers
             };
             var connection = new SqliteConnection(builder.ToString());
             connection.Open();
+            // The browsers' SQLite takes "..." as a string literal; the bundled one only when told.
+            SQLitePCL.raw.sqlite3_db_config(connection.Handle, _sqliteDbConfigDqsDml, 1, out _);
             return connection;
         }
 

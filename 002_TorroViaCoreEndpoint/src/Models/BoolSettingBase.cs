@@ -45,7 +45,10 @@ namespace TorroVia.Core.Models
             return Recommendations?.GetBoolRecommendation(SettingType, skipCache) ?? RecommendationDefaults.GetBool(SettingType);
         }
 
-        protected override object GetRecommendationValue() => GetRecommendation();
+        /// <summary>
+        /// The recommendation as a member of the value type, ToggleState.
+        /// </summary>
+        protected override object GetRecommendationValue() => GetRecommendation() ? ToggleState.On : ToggleState.Off;
 
         public override bool IsEnabled() => Value;
 

@@ -14,8 +14,9 @@ namespace TorroVia.Core.Models
     /// A JSON settings file (Chromium Preferences, Gecko extensions.json). Setting names are dotted
     /// paths: "a.b", quoted segments ("sync.preferences"), [*] for every element or property,
     /// [key=value] for the array elements whose key has that value, and [n] for an index. A read
-    /// of a bool through [*] is true when any match is true; a write changes every match. Writes
-    /// re-read the file, create missing objects of a plain path and save compact JSON.
+    /// of a bool through [*] is true when any match is true; a write changes every match. Reads
+    /// and writes re-read the file; writes create missing objects of a plain path and save
+    /// compact JSON.
     /// </summary>
     public class JsonSettingFile : SettingFile
     {
@@ -27,7 +28,7 @@ namespace TorroVia.Core.Models
 
         public override bool ReadBoolSetting(string settingName, bool fallbackValue)
         {
-            var tokens = SelectValues(LoadContent(), settingName);
+            var tokens = SelectValues(CurrentContent(), settingName);
             return tokens.Count == 0 ? fallbackValue : tokens.Any(t => t.Type == JTokenType.Boolean && t.Value<bool>());
         }
 
@@ -40,7 +41,7 @@ namespace TorroVia.Core.Models
         public override IEnumerable<string> ReadValuesFromArray(string path, string arrayPath)
         {
             var values = new List<string>();
-            foreach (var token in SelectValues(LoadContent(), path))
+            foreach (var token in SelectValues(CurrentContent(), path))
             {
                 IEnumerable<JToken> items = token is JArray array ? array.Children() : new[] { token };
                 values.AddRange(items.Select(item => arrayPath == null ? item : Select(item, arrayPath).FirstOrDefault())
@@ -51,11 +52,16 @@ namespace TorroVia.Core.Models
             return values;
         }
 
+        /// <summary>
+        /// Reads see the file as it is now, so a long-lived instance sees what the browser wrote.
+        /// </summary>
+        private string CurrentContent() => FileHelper.LoadFileContent(FullPath, _log).Content;
+
         private T ReadValue<T>(string settingName, T fallbackValue)
         {
             try
             {
-                var token = SelectValues(LoadContent(), settingName).FirstOrDefault();
+                var token = SelectValues(CurrentContent(), settingName).FirstOrDefault();
                 return token is JValue { Value: not null } ? token.ToObject<T>() : fallbackValue;
             }
             catch (Exception e)

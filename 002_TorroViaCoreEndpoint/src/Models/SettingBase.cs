@@ -53,7 +53,23 @@ namespace TorroVia.Core.Models
 
         object ISetting.GetRecommendation() => GetRecommendationValue();
 
-        public Result SwitchToRecommendation() => Switch(Convert.ToInt32(GetRecommendationValue()));
+        /// <summary>
+        /// Switches the setting first, then its children, which can be set only while it is
+        /// enabled.
+        /// </summary>
+        public Result SwitchToRecommendation()
+        {
+            var result = Switch(Convert.ToInt32(GetRecommendationValue()));
+            foreach (var child in Children)
+            {
+                if (child.SwitchToRecommendation() != Result.Success)
+                {
+                    result = Result.Failure;
+                }
+            }
+
+            return result;
+        }
 
         protected abstract object GetRecommendationValue();
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using TorroVia.Core.Enums;
 using TorroVia.Core.Models.Cleaning;
 using CytaLin.Commons.Interfaces;
@@ -7,8 +9,8 @@ using CytaLin.Commons.Interfaces;
 namespace TorroVia.Gecko.Models.Cleaning
 {
     /// <summary>
-    /// Removes the OfflineCache folder; verification looks in the local app data counterpart of
-    /// each profile.
+    /// Removes the OfflineCache folder of each profile and of its local app data counterpart;
+    /// verification looks in the counterpart.
     /// </summary>
     public class GeckoOfflineContentCleaningStrategy : FolderCleaningStrategy
     {
@@ -22,6 +24,11 @@ namespace TorroVia.Gecko.Models.Cleaning
         public GeckoOfflineContentCleaningStrategy( GeckoBrowserBase browser,
                                                     ICytaLin           log )
             : base( browser, CleaningDataType.OfflineContent, _folder, log ) {}
+
+        /// <summary>
+        /// Cleans each profile folder and its local app data counterpart, where the check looks.
+        /// </summary>
+        protected override IEnumerable<String> GetBasePaths() => base.GetBasePaths().SelectMany( path => new[] { path, path.Replace( "Roaming", "Local" ) } ).Distinct();
 
         /// <summary>
         /// A missing local folder counts as cleaned; only existing folders are measured.

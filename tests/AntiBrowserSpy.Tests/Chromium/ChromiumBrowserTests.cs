@@ -109,6 +109,26 @@ namespace AntiBrowserSpy.Tests.Chromium
             Assert.Equal(1, fixture.Count("Profile 1/Network/Cookies", "SELECT COUNT(*) FROM cookies"));
         }
 
+        [Fact]
+        public void ProfilesGiveTheirExtensionsFromPreferencesAndSecurePreferences()
+        {
+            using var fixture = new ChromiumProfileFixture("{\"extensions\":{\"settings\":{\"stealth\":{\"manifest\":{\"name\":\"Stealth\"}}}}}");
+            File.WriteAllText(fixture.File("Profile 1/Secure Preferences"), "{\"extensions\":{\"settings\":{" +
+                "\"stealth\":{\"first_install_time\":\"13340000000000000\",\"state\":1},\"off\":{\"first_install_time\":\"1\",\"state\":0},\"gone\":{\"state\":1}}}}");
+            var chrome = fixture.CreateChrome();
+            // The gallery takes each profile as its extension information.
+            var profile = (IExtensionInfoProvider)chrome.GetProfiles().Single(p => p.Name == "Profile 1");
+
+            Assert.Equal(BrowserType.Chrome, profile.GetBrowserType());
+            Assert.True(profile.IsExtensionInstalled("stealth") && profile.IsExtensionActive("stealth"));
+            Assert.True(profile.IsExtensionInstalled("off"));
+            Assert.False(profile.IsExtensionActive("off"));
+            Assert.Equal("Stealth", profile.GetExtensionName("stealth"));
+            Assert.Equal(new[] { "stealth", "off" }, profile.GetInstalledExtensions());
+            Assert.True(((IBrowserExtensionInfoProvider)chrome).IsExtensionActive("stealth", false));
+            Assert.False(((IBrowserExtensionInfoProvider)chrome).IsExtensionInstalled("stealth", true));
+        }
+
         [Theory]
         [InlineData("\"C:\\App\\chrome.exe\" --single-argument %1", "chrome.exe", true, "\"C:\\App\\chrome.exe\" --user-agent=\"UA 2\" --single-argument %1")]
         [InlineData("\"C:\\App\\chrome.exe\" --user-agent=\"UA 1\" --single-argument %1", "chrome.exe", true, "\"C:\\App\\chrome.exe\" --user-agent=\"UA 2\" --single-argument %1")]

@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
 using TorroVia.Core.Enums;
+using TorroVia.Core.Helpers;
 using TorroVia.Core.Interfaces;
 using Xunit;
 
@@ -56,6 +58,36 @@ namespace AntiBrowserSpy.Tests.Gecko
             Assert.True(downloads.IsSettable());
         }
 
+        /// <summary>
+        /// As BrowserSettingViewModel.GetPossibleValues parses it.
+        /// </summary>
+        [Fact]
+        public void EveryRecommendationIsAMemberOfTheSettingsValueType()
+        {
+            using var fixture = new GeckoProfileFixture();
+
+            Assert.All(fixture.CreateFirefox().GetAllSettings(), setting =>
+                Assert.Contains((int)Enum.Parse(setting.ValueType, setting.GetRecommendation().ToString()), PossibleValuesHelper.GetValueList(setting.ValueType)));
+        }
+
+        [Fact]
+        public void OptimizingTheTopLevelSettingsBringsTheirChildrenToTheirRecommendation()
+        {
+            using var fixture = new GeckoProfileFixture("user_pref(\"browser.safebrowsing.phishing.enabled\", false);\r\n" +
+                "user_pref(\"browser.safebrowsing.downloads.enabled\", false);\r\n" +
+                "user_pref(\"browser.safebrowsing.downloads.remote.block_uncommon\", false);\r\n" +
+                "user_pref(\"signon.autofillForms\", true);\r\n");
+            var settings = fixture.CreateFirefox().GetAllSettings().ToList();
+
+            Assert.All(settings.Where(s => s.ParentSetting == null), s => Assert.Equal(Result.Success, s.SwitchToRecommendation()));
+
+            Assert.All(settings, s =>
+            {
+                s.Refresh();
+                Assert.True(s.IsSetToRecommendation(), s.SettingType.ToString());
+            });
+        }
+
         [Fact]
         public void AnonymizedUserAgentIsWrittenAndRemovedWhole()
         {
@@ -73,15 +105,19 @@ namespace AntiBrowserSpy.Tests.Gecko
         }
 
         [Fact]
-        public void ExtensionsAreFoundInExtensionsJsonById()
+        public void ExtensionsAreFoundInExtensionsJsonByIdAsItIsNow()
         {
             using var fixture = new GeckoProfileFixture();
-            File.WriteAllText(Path.Combine(fixture.ProfilePath, "extensions.json"),
-                "{\"schemaVersion\":36,\"addons\":[{\"id\":\"other@x.org\",\"active\":true,\"installDate\":5}," +
-                "{\"id\":\"stealthbrowser-firefox@obrotia.de\",\"active\":false,\"installDate\":1700000000000,\"defaultLocale\":{\"name\":\"Stealth\"}}]}");
             var firefox = fixture.CreateFirefox();
             var browserProvider = (IBrowserExtensionInfoProvider)firefox;
             var profileProvider = firefox.GetProfiles().Single().ExtensionInfoProvider;
+            Assert.False(profileProvider.IsExtensionInstalled("stealthbrowser-firefox@obrotia.de"));
+
+            File.WriteAllText(Path.Combine(fixture.ProfilePath, "extensions.json"),
+                "{\"schemaVersion\":36,\"addons\":[{\"id\":\"other@x.org\",\"active\":true,\"installDate\":5}," +
+                "{\"id\":\"stealthbrowser-firefox@obrotia.de\",\"active\":false,\"installDate\":1700000000000,\"defaultLocale\":{\"name\":\"Stealth\"}}]}");
+
+            Assert.True(profileProvider.IsExtensionInstalled("stealthbrowser-firefox@obrotia.de"));
 
             Assert.True(browserProvider.IsExtensionInstalled("stealthbrowser-firefox@obrotia.de", true));
             Assert.False(browserProvider.IsExtensionActive("stealthbrowser-firefox@obrotia.de", false));

@@ -60,6 +60,54 @@ namespace AntiBrowserSpy.Tests.Gecko
             Assert.Equal(2, fixture.Count("places.sqlite", "SELECT COUNT(*) FROM moz_places"));
         }
 
+        /// <summary>
+        /// The given SQL quotes strings with "...", as the browsers' SQLite accepts.
+        /// </summary>
+        [Fact]
+        public void DownloadListAndPasswordChecksRunTheGivenSql()
+        {
+            using var fixture = new GeckoProfileFixture();
+            fixture.CreateDatabase("places.sqlite",
+                "CREATE TABLE moz_places (id INTEGER PRIMARY KEY, url TEXT)",
+                "CREATE TABLE moz_historyvisits (id INTEGER PRIMARY KEY, place_id INTEGER, visit_type INTEGER)",
+                "CREATE TABLE moz_anno_attributes (id INTEGER PRIMARY KEY, name TEXT)",
+                "CREATE TABLE moz_annos (id INTEGER PRIMARY KEY, place_id INTEGER, anno_attribute_id INTEGER)",
+                "INSERT INTO moz_places (id, url) VALUES (1, 'https://a.example'), (2, 'https://b.example/file.zip')",
+                "INSERT INTO moz_historyvisits (place_id, visit_type) VALUES (1, 1), (2, 7)",
+                "INSERT INTO moz_anno_attributes (id, name) VALUES (1, 'downloads/destinationFileURI'), (2, 'bookmarkProperties/description')",
+                "INSERT INTO moz_annos (place_id, anno_attribute_id) VALUES (2, 1), (1, 2)");
+            fixture.CreateDatabase("key4.db", "CREATE TABLE metaData (id TEXT)", "INSERT INTO metaData VALUES ('password')");
+            var firefox = fixture.CreateFirefox();
+            var downloads = Strategy(firefox, CleaningDataType.DownloadList);
+
+            Assert.True(Strategy(firefox, CleaningDataType.Passwords).IsCleaned);
+            Assert.False(downloads.IsCleaned);
+            Assert.True(downloads.CleanUp());
+            downloads.Refresh();
+
+            Assert.True(downloads.IsCleaned);
+            Assert.Equal(0, fixture.Count("places.sqlite", "SELECT COUNT(*) FROM moz_annos WHERE anno_attribute_id = 1"));
+            Assert.Equal(1, fixture.Count("places.sqlite", "SELECT COUNT(*) FROM moz_annos"));
+            Assert.Equal(1, fixture.Count("places.sqlite", "SELECT COUNT(*) FROM moz_places"));
+        }
+
+        [Fact]
+        public void OfflineContentIsRemovedFromTheLocalCounterpartItsCheckLooksAt()
+        {
+            using var fixture = new GeckoProfileFixture();
+            var localCache = Path.Combine(fixture.ProfilePath.Replace("Roaming", "Local"), "OfflineCache");
+            Directory.CreateDirectory(localCache);
+            File.WriteAllBytes(Path.Combine(localCache, "index.sqlite"), new byte[600000]);
+            var offlineContent = Strategy(fixture.CreateFirefox(), CleaningDataType.OfflineContent);
+
+            Assert.False(offlineContent.IsCleaned);
+            Assert.True(offlineContent.CleanUp());
+            offlineContent.Refresh();
+
+            Assert.True(offlineContent.IsCleaned);
+            Assert.False(Directory.Exists(localCache));
+        }
+
         [Fact]
         public void FormDataCleaningDeletesTheFiles()
         {

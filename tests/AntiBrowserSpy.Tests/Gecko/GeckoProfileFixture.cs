@@ -8,8 +8,8 @@ using TorroVia.Firefox.Models;
 namespace AntiBrowserSpy.Tests.Gecko
 {
     /// <summary>
-    /// A Firefox installation in a temporary folder: profiles.ini, one profile with prefs.js, and
-    /// the paths handed to the browser through the BrowserStorageService.
+    /// A Firefox installation in a temporary folder: profiles.ini and one profile with prefs.js under
+    /// Roaming, as on Windows, and the paths handed to the browser through the BrowserStorageService.
     /// </summary>
     public sealed class GeckoProfileFixture : System.IDisposable
     {
@@ -23,10 +23,10 @@ namespace AntiBrowserSpy.Tests.Gecko
 
         public GeckoProfileFixture(string prefs = "")
         {
-            ProfilesPath = Folder.File("Profiles");
+            ProfilesPath = Folder.File(Path.Combine("Roaming", "Profiles"));
             ProfilePath = Path.Combine(ProfilesPath, "abc.default");
             Directory.CreateDirectory(ProfilePath);
-            File.WriteAllText(Folder.File("profiles.ini"), "[General]\r\nStartWithLastProfile=1\r\n\r\n[Profile0]\r\nName=default\r\nIsRelative=1\r\nPath=Profiles/abc.default\r\nDefault=1\r\n");
+            File.WriteAllText(Folder.File(Path.Combine("Roaming", "profiles.ini")), "[General]\r\nStartWithLastProfile=1\r\n\r\n[Profile0]\r\nName=default\r\nIsRelative=1\r\nPath=Profiles/abc.default\r\nDefault=1\r\n");
             File.WriteAllText(Prefs, Header + prefs);
             File.WriteAllText(Folder.File("firefox.exe"), "");
 

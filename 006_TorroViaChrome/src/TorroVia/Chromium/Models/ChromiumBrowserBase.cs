@@ -133,7 +133,7 @@ namespace TorroVia.Chromium.Models
         /// </summary>
         protected virtual IProfile GetChromiumProfileFromJson(string name, string lastUsedProfile, ICytaLin log)
         {
-            return new ChromiumProfile(name, Path.Combine(_profilesPath, name), name == lastUsedProfile, log);
+            return new ChromiumProfile(name, Path.Combine(_profilesPath, name), name == lastUsedProfile, _browserType, log);
         }
 
         /// <summary>
