@@ -131,6 +131,8 @@ namespace AbLanguage.Interface
 
         LanguageMeta SelectedLanguage { get; }
 
+        bool IsGermanSelected { get; }
+
         string GetTranslation(string key);
 
         Task SetLanguage(LanguageMeta language);

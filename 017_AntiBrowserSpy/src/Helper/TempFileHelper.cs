@@ -1,7 +1,6 @@
 using System.IO;
-using AlbeLix.Helper;
+using AlbeLix.Helpers;
 using AbDefault;
-using ZetaLongPaths;
 
 namespace AntiBrowserSpy.Helper
 {
@@ -9,7 +8,7 @@ namespace AntiBrowserSpy.Helper
     {
         #region Public Properties
 
-        public static readonly string TempPath = ZlpPathHelper.Combine(ApplicationPathHelper.GetApplicationLocalAppDataPath(AbstractApplication.AppInformation), "Temp");
+        public static readonly string TempPath = Path.Combine(ApplicationPathHelper.GetApplicationLocalAppDataPath(AbstractApplication.AppInformation), "Temp");
 
         #endregion
 

@@ -59,6 +59,7 @@ namespace AntiBrowserSpy.Tests.App
             public event Action<LanguageMeta> LanguageChanged { add { } remove { } }
             public IEnumerable<LanguageMeta> Languages => Array.Empty<LanguageMeta>();
             public LanguageMeta SelectedLanguage => null;
+            public bool IsGermanSelected => false;
             public string GetTranslation(string key) => key;
             public Task SetLanguage(LanguageMeta language) => Task.CompletedTask;
         }

@@ -455,6 +455,13 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
                     .FirstOrDefault(c => c.CleaningDataType == CleaningDataType.Cookies)?.CleanUp());
             }
 
+            // As after a cleaning from the cleaning page, the cookie rows, counts and scores follow.
+            foreach (var browser in browsersToClean)
+            {
+                browser.BrowserCleaningViewModels.FirstOrDefault(c => c.CleaningDataType == CleaningDataType.Cookies)?.Refresh();
+                MessageHub.PublishOnUIThread(new CleaningValueChangedEvent(browser.BrowserType, CleaningDataType.Cookies));
+            }
+
             UpdateAbsScore();
             UpdateTrackerCharts();
         }

@@ -7,7 +7,7 @@ using AbLanguage;
 using AbLanguage.Model;
 using AbLog.Commons.Interfaces;
 using AntiBrowserSpy.Helper;
-using AntiBrowserSpy.Service;
+using AntiBrowserSpy.Services;
 using AntiBrowserSpy.ViewModel.ViewModels.Interfaces;
 
 namespace AntiBrowserSpy.ViewModel.ViewModels.Caroussel
