@@ -66,8 +66,6 @@ namespace AntiBrowserSpy.Commons.Composition
         /// </summary>
         public static void RegisterTorroViaFactoryTypes(this ContainerBuilder builder)
         {
-            builder.RegisterGeneric(typeof(StorageEndpoint<>))
-                .WithParameter((parameter, _) => parameter.Name == "sourceFolder", (_, context) => GetDataFolder(context.Resolve<AppSettings>()));
             builder.RegisterGeneric((context, types) => typeof(ContainerBuilderExtensions)
                     .GetMethod(nameof(CreateStorageFactory), BindingFlags.NonPublic | BindingFlags.Static)
                     .MakeGenericMethod(types)
