@@ -24,17 +24,18 @@ namespace TorroVia.Chromium.Models
         private readonly ICytaLin _log;
         private readonly BrowserType _browserType;
 
-        // Preferences first, then Secure Preferences.
-        private readonly List<ISettingFile> _prefs;
+        // Preferences first, then Secure Preferences; opened on the first question, since every
+        // listing of the profiles builds a provider.
+        private readonly Lazy<List<ISettingFile>> _prefs;
 
         public ChromiumProfileExtensionInfoProvider(string profilePath, BrowserType browserType, ICytaLin log)
         {
             _log = log;
             _browserType = browserType;
-            _prefs = [
+            _prefs = new Lazy<List<ISettingFile>>(() => [
                 new ChromiumSettingFile(Path.Combine(profilePath, _preferenceFileName), _log),
                 new ChromiumSettingFile(Path.Combine(profilePath, _securePreferenceFileName), _log),
-            ];
+            ]);
         }
 
         public BrowserType GetBrowserType()
@@ -45,23 +46,23 @@ namespace TorroVia.Chromium.Models
         public string GetExtensionName(string extensionId)
         {
             var path = $"extensions.settings.{extensionId}.manifest.name";
-            return _prefs[0].ReadStringSetting(path, null) ?? _prefs[1].ReadStringSetting(path, null);
+            return _prefs.Value[0].ReadStringSetting(path, null) ?? _prefs.Value[1].ReadStringSetting(path, null);
         }
 
         public IEnumerable<string> GetInstalledExtensions()
         {
-            return _prefs.SelectMany(GetExtensionIdsFromFile).Distinct().Where(IsExtensionInstalled).ToList();
+            return _prefs.Value.SelectMany(GetExtensionIdsFromFile).Distinct().Where(IsExtensionInstalled).ToList();
         }
 
         public bool IsExtensionActive(string extensionId)
         {
-            return _prefs.Any(x => x.ReadIntSetting($"extensions.settings.{extensionId}.state", 0) == 1);
+            return _prefs.Value.Any(x => x.ReadIntSetting($"extensions.settings.{extensionId}.state", 0) == 1);
         }
 
         public bool IsExtensionInstalled(string extensionId)
         {
             var path = $"extensions.settings.{extensionId}.first_install_time";
-            return _prefs.Any(x => !string.IsNullOrWhiteSpace(x.ReadStringSetting(path, null)));
+            return _prefs.Value.Any(x => !string.IsNullOrWhiteSpace(x.ReadStringSetting(path, null)));
         }
 
         /// <summary>
