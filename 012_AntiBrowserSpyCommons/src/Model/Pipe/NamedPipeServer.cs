@@ -37,6 +37,8 @@ public class NamedPipeServer
 
     public void Start()
     {
+        // A fresh token also withdraws a Stop that the running server has not acted on yet.
+        _cancellationTokenSource = new CancellationTokenSource();
         if (_pipeServer != null)
         {
             _log?.Debug($"Server '({_pipeName})' already started");
@@ -45,7 +47,6 @@ public class NamedPipeServer
 
         _log?.Debug($"Starting server '({_pipeName})'");
 
-        _cancellationTokenSource = new CancellationTokenSource();
         StartServer();
     }
 
@@ -72,6 +73,9 @@ public class NamedPipeServer
                 // wait til Client is connected
                 while (true)
                 {
+                    if (_cancellationTokenSource!.IsCancellationRequested)
+                        break;
+
                     if (!_pipeServer.IsConnected)
                         _pipeServer.WaitForConnectionAsync(_cancellationTokenSource!.Token);
                     else
@@ -133,7 +137,12 @@ public class NamedPipeServer
 
     private void Restart()
     {
-        _cancellationTokenSource = new CancellationTokenSource();
+        if (_cancellationTokenSource!.IsCancellationRequested)
+        {
+            _pipeServer = null;
+            return;
+        }
+
         StartServer();
     }
 
