@@ -22,9 +22,8 @@ public static class OptimizationHelper
     {
         var allBackups = backupService.GetBackups();
 
-        // When GetBackups returns null this check is false, so the code continues with a null
-        // list.
-        if (allBackups?.Count == 0)
+        // When GetBackups returns null or an empty list, there is no current backup.
+        if (allBackups == null || allBackups.Count == 0)
         {
             return false;
         }
