@@ -84,8 +84,10 @@ namespace AntiBrowserSpy.Model
 
         private SeriesCollection? GenerateRowCollection(int[] values)
         {
-            // An empty input uses 1, because Max throws on an empty sequence.
+            // An empty input or all-zero counts use 1, because Max throws on an empty sequence
+            // and a zero maximum cannot be a divisor.
             var maxValue = values.Any() ? values.Max(x => x) : 1;
+            if (maxValue == 0) maxValue = 1;
             // The largest count always fills the full width. Example: width 200 and counts {5, 10,
             // 20} give a factor of 10 and bars of 50, 100 and 200.
             var xByte = _width / maxValue;
