@@ -238,6 +238,16 @@ namespace AntiBrowserSpy.Service
 
         public void Handle(IsInstalledChangedEvent message)
         {
+            if (message.IsInstalled && !_browserViewModels.Any(x => x.BrowserType == message.BrowserType))
+            {
+                BrowserViewModel browserViewModel = _browserManagementService.GetBrowserViewModelByBrowserType(message.BrowserType);
+
+                if (browserViewModel != null)
+                {
+                    _browserViewModels.Add(browserViewModel);
+                }
+            }
+
             // Ignored unless the stealth service is running and the type is one it supports.
             if(_stealthBrowserService.IsActive && _stealthBrowserSupportedBrowserTypes.Contains(message.BrowserType))
             {
