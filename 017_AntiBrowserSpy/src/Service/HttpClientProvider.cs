@@ -11,9 +11,10 @@ namespace AntiBrowserSpy.Service
         /// <summary>
         /// Makes up to 5 attempts. Between attempts it waits 1.5^(i+1) seconds: 1.5, 2.25, 3.375
         /// and about 5.06 seconds, roughly 12.2 seconds in total, with no wait after the last
-        /// attempt. A 400 response or an ArgumentNullException ends the loop at once. Other
-        /// exceptions are swallowed, so after the last attempt the caller gets a response or null
-        /// rather than an exception.
+        /// attempt. A 400 response or an ArgumentNullException ends the loop at once, and a
+        /// cancellation, such as the client's timeout, ends it with its exception. Other exceptions
+        /// are swallowed, so after the last attempt the caller gets a response or null rather than
+        /// an exception.
         /// </summary>
         private class RetryHandler : DelegatingHandler
         {
@@ -49,7 +50,7 @@ namespace AntiBrowserSpy.Service
                         // no retry when argument exception
                         break;
                     }
-                    catch (Exception)
+                    catch (Exception) when (!cancellationToken.IsCancellationRequested)
                     {
                         // eat any exception
                     }
@@ -59,7 +60,8 @@ namespace AntiBrowserSpy.Service
                     {
                         // A failed response is disposed before the next attempt replaces it.
                         response?.Dispose();
-                        await Task.Delay(TimeSpan.FromSeconds(Math.Pow(_waitBase, i + 1)));
+                        response = null;
+                        await Task.Delay(TimeSpan.FromSeconds(Math.Pow(_waitBase, i + 1)), cancellationToken);
                     }
                 }
 
