@@ -250,19 +250,29 @@ namespace AntiBrowserSpy.Service
         /// <summary>
         /// Picks installed, not-running browsers whose state is the opposite of the target.
         /// anonymize=true picks browsers not yet anonymized; false picks anonymized ones. Each
-        /// change runs on its own task that is not awaited, so this returns before any change
-        /// completes.
+        /// change runs on its own task. With anonymize=true this returns before any change
+        /// completes; with anonymize=false it waits until all reverts have been sent.
         /// </summary>
         private void TriggerAnonymizationForAllBrowsers(bool anonymize)
         {
+            var tasks = new List<Task>();
             foreach (var browser in _browsers)
             {
                 if (browser.IsInstalled() && !browser.IsActive() && browser.IsUserAgentAnonymized() == !anonymize)
                 {
-                    Task.Run(() =>
-                    {
-                        TriggerAnonymization(browser.BrowserType, anonymize);
-                    });
+                    tasks.Add(Task.Run(() => TriggerAnonymization(browser.BrowserType, anonymize)));
+                }
+            }
+
+            if (!anonymize)
+            {
+                try
+                {
+                    Task.WaitAll(tasks.ToArray());
+                }
+                catch (System.AggregateException ex)
+                {
+                    _log?.Error("Error while de-anonymizing browsers", ex);
                 }
             }
         }
