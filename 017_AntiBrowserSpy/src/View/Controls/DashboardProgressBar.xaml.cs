@@ -537,7 +537,7 @@ namespace AntiBrowserSpy.View.Controls
         {
             var transition = CircleShownAngle * Transition;
 
-            for (var i = transition; i < currentValueAngle - transition; i += transition)
+            for (var i = transition; transition > 0 && i < currentValueAngle - transition; i += transition)
             {
                 RenderGradientArc(startAngle, i, currentGradient, currentGradient);
                 // Each chunk starts half a degree back so it overlaps the previous one.
