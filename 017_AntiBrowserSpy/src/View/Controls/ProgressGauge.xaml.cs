@@ -355,7 +355,7 @@ namespace AntiBrowserSpy.View.Controls
         /// </summary>
         private int GetPeriod() => OverallCount <= CurrentCount 
             ? (int)(AnimationTime / OverallCount) 
-            : (int)(AnimationTime / (OverallCount - CurrentCount));
+            : (int)(AnimationTime / Math.Max(CurrentCount, 1));
 
         /// <summary>
         /// The label only changes while ShowLabel is set. When the gauge is inactive the text is
