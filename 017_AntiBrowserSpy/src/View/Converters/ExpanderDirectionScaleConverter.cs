@@ -9,7 +9,7 @@ namespace AntiBrowserSpy.View.Converters
     /// <summary>
     /// Converts the ExpandDirection into the setting of the ScaleTransform for expanders ExpandDirections
     /// </summary>
-    [ValueConversion(typeof(ExpandDirection), typeof(int), ParameterType = typeof(string))]
+    [ValueConversion(typeof(ExpandDirection), typeof(double), ParameterType = typeof(string))]
     public class ExpanderDirectionScaleConverter : IValueConverter
     {
 
@@ -36,16 +36,16 @@ namespace AntiBrowserSpy.View.Converters
                 case ExpandDirection.Down:
                     // Up and Down return 1 for the "ScaleX" key and 0 for the "ScaleY" key; Left
                     // and Right return the opposite.
-                    return isScaleYKey == true ? 1 : 0;
+                    return isScaleYKey == true ? 1.0 : 0.0;
 
                 case ExpandDirection.Up:
-                    return isScaleYKey == true ? 1 : 0;
+                    return isScaleYKey == true ? 1.0 : 0.0;
 
                 case ExpandDirection.Left:
-                    return isScaleYKey == false ? 1 : 0;
+                    return isScaleYKey == false ? 1.0 : 0.0;
 
                 case ExpandDirection.Right:
-                    return isScaleYKey == false ? 1 : 0;
+                    return isScaleYKey == false ? 1.0 : 0.0;
 
                 default:
                     return value;
