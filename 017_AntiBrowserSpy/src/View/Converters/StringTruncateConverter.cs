@@ -72,10 +72,12 @@ namespace AntiBrowserSpy.View.Converters
                     for (int i = 1; i < levels.Length - 1; i++)
                         levelLength[i] = levels[i].Length;
 
-                    // After sorting, positions in levelLength no longer match positions in levels,
-                    // so the indices stored below are sorted-array positions, not directory
-                    // indices.
-                    Array.Sort(levelLength);
+                    // Sorting carries each directory index along with its length, so the indices
+                    // stored below are directory indices.
+                    int[] levelIndex = new int[levels.Length];
+                    for (int i = 0; i < levelIndex.Length; i++)
+                        levelIndex[i] = i;
+                    Array.Sort(levelLength, levelIndex);
 
                     List<int> sizePair = new List<int>();
 
@@ -83,7 +85,7 @@ namespace AntiBrowserSpy.View.Converters
                     for (int i = levelLength.Length - 1; i >= 0; i--)
                     {
                         diff -= levelLength[i];
-                        sizePair.Add(i); //save index of directory which can be cut
+                        sizePair.Add(levelIndex[i]); //save index of directory which can be cut
                         if (diff <= 0)
                             break;
                     }
