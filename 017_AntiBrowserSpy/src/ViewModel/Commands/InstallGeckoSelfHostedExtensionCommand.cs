@@ -109,7 +109,7 @@ namespace AntiBrowserSpy.ViewModel.Commands
                 string updateInfo = await response.Content.ReadAsStringAsync();
                 this._log?.Info("Parsing update info...");
                 JToken addon = JObject.Parse(updateInfo)?.SelectToken($"addons.{_extensionId}");
-                var version = addon?.SelectTokens("$.updates[:].version")?.Values<string>()?.OrderBy(v => v).Last();
+                var version = addon?.SelectTokens("$.updates[:].version")?.Values<string>()?.OrderBy(v => Version.TryParse(v, out Version parsedVersion) ? parsedVersion : new Version(0, 0)).ThenBy(v => v).Last();
                 var url = addon?.SelectToken($"$.updates[?(@.version == '{version}')].update_link")?.Value<string>();
                 if (!string.IsNullOrWhiteSpace(url))
                 {
