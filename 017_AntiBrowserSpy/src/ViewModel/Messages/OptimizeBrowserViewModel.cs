@@ -105,34 +105,43 @@ namespace AntiBrowserSpy.ViewModel.Messages
 
         private async Task StartAutomation()
         {
-            // The lock is taken before any task starts. It is released only when the whole loop
-            // ends, so an exception on the way leaves it held.
+            // The lock is taken before any task starts. It is released when the whole loop
+            // ends, also when a task throws on the way.
             InFileParameterHelper.SetCleaningActiveLock(_appInformation);
-            // Backup runs first so that it captures the browser state before settings or cleaning
-            // change it.
-            var backupOTVM = ScoreDetailViewModels.FirstOrDefault(x => x.OptimizationType == OptimizationType.Backup && IsTaskReadyToRun(x) && !DoesTaskRequireAssistance(x));
-            if (backupOTVM != null)
+            try
             {
-                Log.Info($"Starting to optimize {backupOTVM.OptimizationType} for browsers {string.Join(", ", backupOTVM.AffectedBrowserTypes)}");
-                await Task.Run(() =>
+                // Backup runs first so that it captures the browser state before settings or
+                // cleaning change it.
+                var backupOTVM = ScoreDetailViewModels.FirstOrDefault(x => x.OptimizationType == OptimizationType.Backup && IsTaskReadyToRun(x) && !DoesTaskRequireAssistance(x));
+                if (backupOTVM != null)
                 {
-                    backupOTVM.StartOptimization();
-                });
-            }
+                    Log.Info($"Starting to optimize {backupOTVM.OptimizationType} for browsers {string.Join(", ", backupOTVM.AffectedBrowserTypes)}");
+                    await Task.Run(() =>
+                    {
+                        backupOTVM.StartOptimization();
+                    });
+                }
 
-            // Backup is listed again here, but it is skipped if its status has become Finished;
-            // the stealth browser task is always left out because it needs the user.
-            foreach (var optimizationTaskViewModel in ScoreDetailViewModels.Where(x => IsTaskReadyToRun(x) && !DoesTaskRequireAssistance(x)))
+                // Backup is listed again here, but it is skipped if its status has become
+                // Finished; the stealth browser task is always left out because it needs the user.
+                foreach (var optimizationTaskViewModel in ScoreDetailViewModels.Where(x => IsTaskReadyToRun(x) && !DoesTaskRequireAssistance(x)))
+                {
+                    Log.Info($"Starting to optimize {optimizationTaskViewModel.OptimizationType} for browsers {string.Join(", ", optimizationTaskViewModel.AffectedBrowserTypes)}");
+                    // Tasks run one after another, each awaited before the next starts.
+                    await Task.Run(() =>
+                    {
+                        optimizationTaskViewModel.StartOptimization();
+                    });
+                }
+            }
+            catch (Exception ex)
             {
-                Log.Info($"Starting to optimize {optimizationTaskViewModel.OptimizationType} for browsers {string.Join(", ", optimizationTaskViewModel.AffectedBrowserTypes)}");
-                // Tasks run one after another, each awaited before the next starts.
-                await Task.Run(() =>
-                {
-                    optimizationTaskViewModel.StartOptimization();
-                });
+                Log.Error("Optimization failed", ex);
             }
-
-            InFileParameterHelper.ReleaseCleaningActiveLock(_appInformation);
+            finally
+            {
+                InFileParameterHelper.ReleaseCleaningActiveLock(_appInformation);
+            }
         }
 
         private static bool IsTaskReadyToRun(OptimizationTaskViewModel optimizationTaskViewModel)
