@@ -89,12 +89,14 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         {
             if (message.RecommendationChangeType == RecommendationChangeType.Cleaning)
             {
-                InteractionNeeded = _browserViewModel.NotCleanedCleaningOptionCount > 0;
+                if (_menuGroup == MenuGroup.Cleaning)
+                    InteractionNeeded = _browserViewModel.NotCleanedCleaningOptionCount > 0;
                 MessageHub.PublishOnUIThread(new MenuButtonHintChangedEvent(MenuGroup.Cleaning));
             }
             else
             {
-                InteractionNeeded = _browserViewModel.NotRecommendedSettingCount > 0;
+                if (_menuGroup != MenuGroup.Cleaning)
+                    InteractionNeeded = _browserViewModel.NotRecommendedSettingCount > 0;
                 MessageHub.PublishOnUIThread(new MenuButtonHintChangedEvent(MenuGroup.Setting));
             }
         }
@@ -105,7 +107,8 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
             {
                 // Reads the count after BrowserViewModel updates it; this relies on that view
                 // model's handler having run first for the same event.
-                InteractionNeeded = _browserViewModel.NotRecommendedSettingCount > 0;
+                if (_menuGroup != MenuGroup.Cleaning)
+                    InteractionNeeded = _browserViewModel.NotRecommendedSettingCount > 0;
                 MessageHub.PublishOnUIThread(new MenuButtonHintChangedEvent(MenuGroup.Setting));
             }
         }
@@ -114,7 +117,8 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
         {
             if (message.BrowserType == BrowserType)
             {
-                InteractionNeeded = _browserViewModel.NotCleanedCleaningOptionCount > 0;
+                if (_menuGroup == MenuGroup.Cleaning)
+                    InteractionNeeded = _browserViewModel.NotCleanedCleaningOptionCount > 0;
                 MessageHub.PublishOnUIThread(new MenuButtonHintChangedEvent(MenuGroup.Cleaning));
             }
         }
