@@ -347,8 +347,9 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
             }
 
             // The collection is replaced rather than refilled; this setter raises no change
-            // notification.
+            // notification, so it is raised here.
             BrowserSettingViewModels = new ObservableCollection<BrowserSettingViewModel>(viewModels);
+            InvokePropertyChanged(nameof(BrowserSettingViewModels));
 
             UpdateSettingCounts();
         }
@@ -382,6 +383,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
             }
 
             BrowserCleaningViewModels = new ObservableCollection<BrowserCleaningViewModel>(viewModels);
+            InvokePropertyChanged(nameof(BrowserCleaningViewModels));
 
             UpdateCleaningCounts();
         }
