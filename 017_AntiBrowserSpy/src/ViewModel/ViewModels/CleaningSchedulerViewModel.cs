@@ -194,6 +194,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
             // ScheduledTaskViewModel has a private setter with no change notification, so the
             // binding only sees the new instance if something raises PropertyChanged for it.
             ScheduledTaskViewModel = _createScheduledCleanupTaskVm(ShowCleanupPlaner, _scheduledCleanupSettingsEndpoint, _recommendationService);
+            InvokePropertyChanged(nameof(ScheduledTaskViewModel));
             ChangingTask = false;
         }
 
