@@ -94,6 +94,8 @@ public sealed class ExtensionWizardViewModel : MessageContentViewModelBase
 
         // Select the first view.
         CurrentPageIdx = 0;
+        if (Pages.FirstOrDefault() is { } firstPage)
+            firstPage.IsActive = true;
     }
 
     private void HideMessageView(object? obj)
