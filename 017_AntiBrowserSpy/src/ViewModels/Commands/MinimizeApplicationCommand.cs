@@ -8,6 +8,8 @@ public class MinimizeApplicationCommand : ICommand
 {
     public void Execute(object? parameter)
     {
+        Application.Current.MainWindow.StateChanged -= OnWindowStateChanged;
+        Application.Current.MainWindow.StateChanged += OnWindowStateChanged;
         Application.Current.MainWindow.WindowState = WindowState.Minimized;
         // This is raised after the state change so bound controls requery CanExecute and disable
         // while minimized.
@@ -17,4 +19,6 @@ public class MinimizeApplicationCommand : ICommand
     public bool CanExecute(object? parameter) => Application.Current.MainWindow.WindowState != WindowState.Minimized;
 
     public event EventHandler? CanExecuteChanged;
+
+    private void OnWindowStateChanged(object? sender, EventArgs e) => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 }
