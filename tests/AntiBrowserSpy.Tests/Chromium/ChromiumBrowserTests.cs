@@ -60,9 +60,10 @@ namespace AntiBrowserSpy.Tests.Chromium
             Assert.All(new[] { "Default", "Profile 1" }, p =>
             {
                 var preferences = Json(fixture.Preferences(p));
-                Assert.Equal(3, (int)preferences["enhanced_tracking_prevention"]["user_pref"]);
+                Assert.Equal(2, (int)preferences["enhanced_tracking_prevention"]["user_pref"]);
                 Assert.True((bool)preferences["tracking_prevention"]["strict_inprivate"]);
             });
+            Assert.Equal(3, trackingPrevention.IntValue);
 
             Assert.Equal(Result.Success, trackingPrevention.Switch(0));
             Assert.Equal(0, trackingPrevention.IntValue);

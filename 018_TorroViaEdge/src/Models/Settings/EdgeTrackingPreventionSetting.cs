@@ -56,7 +56,14 @@ internal class EdgeTrackingPreventionSetting : IntSettingBase
             return 0;
         }
 
-        return base.ReadCurrentValue();
+        var value = base.ReadCurrentValue();
+        if (value == 2 &&
+            ProfileSettingHelper.GetBoolSettingValueFromAllProfileSettingFiles(_browser, _useStrictInPrivateString, true) == true)
+        {
+            return 3;
+        }
+
+        return value;
     }
 
     /// <summary>
@@ -71,9 +78,8 @@ internal class EdgeTrackingPreventionSetting : IntSettingBase
         }
 
         var res = ProfileSettingHelper.WriteBoolSettingToAllProfileSettingFiles(_browser, _enabledSettingString, true);
-        // The base writes newValue to user_pref as given, so 3 is stored there as 3, not 2 as the
-        // class summary lists.
-        res &= base.WriteNewValue(newValue);
+        // Strict is stored in user_pref as 2, as the class summary lists.
+        res &= base.WriteNewValue(newValue == 3 ? 2 : newValue);
         // Only 3 turns on strict_inprivate, so stepping down from 3 to 1 or 2 switches it off
         // again.
         res &= ProfileSettingHelper.WriteBoolSettingToAllProfileSettingFiles(_browser, _useStrictInPrivateString,
