@@ -177,6 +177,11 @@ namespace AntiBrowserSpy.Services
 
         private void OnIsInstalledChanged(IsInstalledChangedEvent message)
         {
+            // A browser installed after the start joins the list, so score reminders and a restart
+            // of the stealth browser see it.
+            if (message.IsInstalled && _browserViewModels.All(x => x.BrowserType != message.BrowserType))
+                _browserViewModels.Add(_browserManagementService.GetBrowserViewModelByBrowserType(message.BrowserType));
+
             // Only reacts while the stealth browser is active and for supported types; other
             // install changes leave it unchanged.
             if (_stealthBrowserService.IsActive && _stealthBrowserSupportedBrowserTypes.Contains(message.BrowserType))
