@@ -242,13 +242,28 @@ public sealed class StealthBrowserService
 
     /// <summary>
     /// Picks installed, not-running browsers whose state is the opposite of the target. Each change
-    /// runs on its own task that is not awaited.
+    /// runs on its own task. With anonymize=true this returns before any change completes; with
+    /// anonymize=false it waits until all reverts have been made or sent, so Stop returns, and the
+    /// app may exit, only after them.
     /// </summary>
     private void TriggerAnonymizationForAllBrowsers(bool anonymize)
     {
+        var tasks = new List<Task>();
         foreach (var browser in _browsers.Where(x => x.IsInstalled() && !x.IsActive() && x.IsUserAgentAnonymized() == !anonymize))
         {
-            Task.Run(() => TriggerAnonymization(browser.BrowserType, anonymize));
+            tasks.Add(Task.Run(() => TriggerAnonymization(browser.BrowserType, anonymize)));
+        }
+
+        if (!anonymize)
+        {
+            try
+            {
+                Task.WaitAll(tasks.ToArray());
+            }
+            catch (AggregateException ex)
+            {
+                _log?.Error("Error while de-anonymizing browsers", ex);
+            }
         }
     }
 
