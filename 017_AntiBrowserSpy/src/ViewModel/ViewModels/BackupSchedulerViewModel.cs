@@ -218,6 +218,7 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
             // This reuses the endpoint instance created above, so the task view and this screen
             // share the same settings file.
             ScheduledTaskViewModel = _createScheduledBackupTaskVm(ShowBackupPlaner, _scheduledBackupSettingsEndpoint);
+            InvokePropertyChanged(nameof(ScheduledTaskViewModel));
             ChangingTask = false;
         }
 
