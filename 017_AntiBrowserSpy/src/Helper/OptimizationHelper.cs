@@ -19,7 +19,7 @@ namespace AntiBrowserSpy.Helper
         {
             List<BackupMetaData> backups = backupService.GetBackups();
 
-            if (backups?.Count == 0)
+            if (backups == null || backups.Count == 0)
             {
                 return false;
             }
