@@ -1,5 +1,5 @@
 // Stand-in for the maker's AbBugReporter library (not served by any registry): the bug report that
-// 016's BugReportHelper checks before it is sent.
+// AbBugReporter.Helper's BugReportHelper checks before it is sent.
 namespace AbBugReporter.Model.BugReports
 {
     public class BugReport

@@ -1,5 +1,5 @@
 // Stand-in for the maker's AbDefault library (not served by any registry): application commands that
-// views bind to (017 Helper/CommandHelper holds one of each).
+// views bind to (AntiBrowserSpy's Helper/CommandHelper holds one of each).
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -1,5 +1,5 @@
 // Stand-in for the maker's AbLanguage library (not served by any registry): translations from the
-// language dictionaries in <app>\Assets\Languages\*.xaml, loaded by 007's InternalLanguageHelper.
+// language dictionaries in <app>\Assets\Languages\*.xaml, loaded by AbLanguage.Helper's InternalLanguageHelper.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

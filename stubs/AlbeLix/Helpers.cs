@@ -1,5 +1,5 @@
 // Stand-in for the maker's AlbeLix library (not served by any registry): the small helpers that the
-// first-commit helpers (014) and the programs call.
+// first-commit helpers (AlbeLix.Helpers) and the programs call.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,5 +1,5 @@
 // Stand-in for the maker's AlbeLix library (not served by any registry): the settings, path, resource
-// and window abstractions the programs inject; 014 holds their implementations.
+// and window abstractions the programs inject; AlbeLix.Helpers holds their implementations.
 using AlbeLix.Models;
 
 namespace AlbeLix.Interfaces

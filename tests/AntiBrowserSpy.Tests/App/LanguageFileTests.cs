@@ -27,11 +27,11 @@ namespace AntiBrowserSpy.Tests.App
             Assert.Equal(dictionaries["en-US"].OrderBy(k => k), dictionaries["de-DE"].OrderBy(k => k));
 
             var source = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(source, "017_AntiBrowserSpy")))
+            while (!Directory.Exists(Path.Combine(source, "AntiBrowserSpy", "src")))
             {
                 source = Path.GetDirectoryName(source.TrimEnd(Path.DirectorySeparatorChar))!;
             }
-            var asked = Directory.GetFiles(Path.Combine(source, "017_AntiBrowserSpy", "src"), "*.xaml", SearchOption.AllDirectories)
+            var asked = Directory.GetFiles(Path.Combine(source, "AntiBrowserSpy", "src"), "*.xaml", SearchOption.AllDirectories)
                 .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"DynamicResource (AntiBrowserSpy\.[\w.]+)").Select(m => m.Groups[1].Value))
                 .Distinct().ToList();
             Assert.True(asked.Count > 100);
