@@ -19,16 +19,16 @@ namespace AntiBrowserSpy.View.Converters
             // With no parameter, the converter defaults to the "ScaleX" key.
             string converterKey = parameter?.ToString() ?? "ScaleX";
 
-            // Despite its name, isScaleYKey is true for "ScaleX" and false for "ScaleY"; any other
+            // isScaleXKey is true for "ScaleX" and false for "ScaleY"; any other
             // key gives null and the value passes through unchanged.
-            bool? isScaleYKey = converterKey switch
+            bool? isScaleXKey = converterKey switch
             {
                 "ScaleX" => true,
                 "ScaleY" => false,
                 _ => (bool?)null
             };
 
-            if (!(value is ExpandDirection expandDirection && isScaleYKey.HasValue))
+            if (!(value is ExpandDirection expandDirection && isScaleXKey.HasValue))
                 return value;
 
             switch (expandDirection)
@@ -36,16 +36,16 @@ namespace AntiBrowserSpy.View.Converters
                 case ExpandDirection.Down:
                     // Up and Down return 1 for the "ScaleX" key and 0 for the "ScaleY" key; Left
                     // and Right return the opposite.
-                    return isScaleYKey == true ? 1.0 : 0.0;
+                    return isScaleXKey == true ? 1.0 : 0.0;
 
                 case ExpandDirection.Up:
-                    return isScaleYKey == true ? 1.0 : 0.0;
+                    return isScaleXKey == true ? 1.0 : 0.0;
 
                 case ExpandDirection.Left:
-                    return isScaleYKey == false ? 1.0 : 0.0;
+                    return isScaleXKey == false ? 1.0 : 0.0;
 
                 case ExpandDirection.Right:
-                    return isScaleYKey == false ? 1.0 : 0.0;
+                    return isScaleXKey == false ? 1.0 : 0.0;
 
                 default:
                     return value;
