@@ -45,15 +45,15 @@ namespace AntiBrowserSpy.Model
                 // Assigning Values rebuilds both series from counts sorted ascending and then
                 // raises a general property change.
                 _values = value;
-                var testVars = _values
+                var sortedCounts = _values
                     .Values
                     .OrderBy(x => x)
                     .ToArray();
 
                 // GenerateRowCollection scales this array in place. The track series needs only
                 // its length, so the order of these two calls does not matter.
-                Series = GenerateRowCollection(testVars);
-                TrackSeries = GenerateTrackCollection(testVars.Length);
+                Series = GenerateRowCollection(sortedCounts);
+                TrackSeries = GenerateTrackCollection(sortedCounts.Length);
                 this.InvokePropertyChanged(PropertyChanged);
             }
         }
@@ -90,12 +90,12 @@ namespace AntiBrowserSpy.Model
             if (maxValue == 0) maxValue = 1;
             // The largest count always fills the full width. Example: width 200 and counts {5, 10,
             // 20} give a factor of 10 and bars of 50, 100 and 200.
-            var xByte = _width / maxValue;
+            var factor = _width / maxValue;
             
             for (int i = 0; i < values.Length; i++)
             {
                 // The cast truncates: a count of 3 with a factor of 6.6 gives 19.
-                values[i] = (int)(values[i] * xByte);
+                values[i] = (int)(values[i] * factor);
             }
 
             var originalSeries = new RoundedStackedRowSeries
