@@ -46,7 +46,6 @@ namespace AntiBrowserSpy.View.Converters
             // must go.
             int diff = path.Length - availablePathLength;
 
-            int c = 0;
             if (diff >= 0)
             {
                 //get each directory level
@@ -79,13 +78,13 @@ namespace AntiBrowserSpy.View.Converters
                         levelIndex[i] = i;
                     Array.Sort(levelLength, levelIndex);
 
-                    List<int> sizePair = new List<int>();
+                    List<int> cutIndices = new List<int>();
 
                     // Takes lengths from the largest down until their sum covers diff.
                     for (int i = levelLength.Length - 1; i >= 0; i--)
                     {
                         diff -= levelLength[i];
-                        sizePair.Add(levelIndex[i]); //save index of directory which can be cut
+                        cutIndices.Add(levelIndex[i]); //save index of directory which can be cut
                         if (diff <= 0)
                             break;
                     }
@@ -95,9 +94,9 @@ namespace AntiBrowserSpy.View.Converters
                     //add directories again & insert '...' if more than 2 can be truncated
                     for (int i = 1; i < levels.Length - 1; i++)
                     {
-                        // Every directory whose index is in sizePair is left out; only the first
+                        // Every directory whose index is in cutIndices is left out; only the first
                         // of them is written as "...".
-                        if (!sizePair.Contains(i)) //full dir - OR not enough space is left
+                        if (!cutIndices.Contains(i)) //full dir - OR not enough space is left
                         {
                             sb.Append(levels[i]).Append("\\");
                         }
