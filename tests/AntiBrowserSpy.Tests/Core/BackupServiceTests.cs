@@ -42,6 +42,23 @@ namespace AntiBrowserSpy.Tests.Core
         }
 
         [Fact]
+        public void ExtensionPrefsAtTheFileStartAreBackedUpAndRestoredIntoAnEmptyPrefsFile()
+        {
+            const string uuids = "user_pref(\"extensions.webextensions.uuids\", \"{\\\"a@x.org\\\":\\\"1\\\"}\");";
+            using var fixture = new GeckoProfileFixture();
+            File.WriteAllText(fixture.Prefs, uuids + "\r\nuser_pref(\"browser.startup.page\", 3);\r\n");
+            var firefox = fixture.CreateFirefox();
+            var service = new BackupService(new BackupEndpoint(null, fixture.Folder.File("Backups")), 5, null);
+
+            Assert.True(service.CreateBackup(new List<IBrowser> { firefox }, null, false));
+            File.WriteAllText(fixture.Prefs, "");
+            var request = new List<RestoreDataRequest> { new RestoreDataRequest(firefox, new List<BackupDataType> { BackupDataType.Extension }) };
+
+            Assert.Equal(RestoreResult.Success, service.RestoreBackup(Assert.Single(service.GetBackups()), request, null));
+            Assert.Equal(uuids + System.Environment.NewLine, File.ReadAllText(fixture.Prefs));
+        }
+
+        [Fact]
         public void OnlyTheNewestAutomaticBackupsAreKeptAndDeletedOnesVanish()
         {
             using var fixture = new GeckoProfileFixture();

@@ -40,6 +40,23 @@ namespace AntiBrowserSpy.Tests.Gecko
         }
 
         [Fact]
+        public void APrefAtTheFileStartIsReadAndReplacedAndAnEmptyPrefsFileTakesTheSetting()
+        {
+            using var fixture = new GeckoProfileFixture();
+            File.WriteAllText(fixture.Prefs, "user_pref(\"privacy.donottrackheader.enabled\", true);\r\n");
+            var doNotTrack = fixture.CreateFirefox().GetAllSettings().Single(s => s.SettingType == SettingType.GeckoSendDoNotTrack);
+
+            Assert.True(doNotTrack.IsEnabled());
+            Assert.Equal(Result.Success, doNotTrack.Toggle());
+            Assert.Equal("user_pref(\"privacy.donottrackheader.enabled\", false);\r\n", File.ReadAllText(fixture.Prefs));
+
+            File.WriteAllText(fixture.Prefs, "");
+            doNotTrack = fixture.CreateFirefox().GetAllSettings().Single(s => s.SettingType == SettingType.GeckoSendDoNotTrack);
+            Assert.Equal(Result.Success, doNotTrack.SwitchToRecommendation());
+            Assert.Equal("user_pref(\"privacy.donottrackheader.enabled\", true);\r\n", File.ReadAllText(fixture.Prefs));
+        }
+
+        [Fact]
         public void TrackingProtectionIsTheCategoryStringAndChildrenFollowTheirParent()
         {
             using var fixture = new GeckoProfileFixture("user_pref(\"browser.contentblocking.category\", \"strict\");\r\nuser_pref(\"browser.safebrowsing.phishing.enabled\", false);\r\n");

@@ -11,11 +11,9 @@ namespace TorroVia.Gecko.Helpers
         public static String GetNewSettingFileString( String settingFileContent, String settingName, Object value ) {
             var phrase = $"user_pref(\"{settingName}\"";
 
-            // A match at index 0 counts as not found, so a line at the very start is appended
-            // again instead of replaced.
             var position = settingFileContent.IndexOf( phrase );
 
-            if ( position > 0 ) {
+            if ( position >= 0 ) {
                 // Length runs to just past the first ");" after the name, e.g. a match at 10 with
                 // ");" at 40 gives 32.
                 var length = settingFileContent.IndexOf( ");", position ) - position + 2;
@@ -26,11 +24,11 @@ namespace TorroVia.Gecko.Helpers
             }
             else {
                 // Despite the name, this is the first "user_pref", so new lines go before all
-                // existing ones; with none, before the last character.
+                // existing ones; with none, before the last character, or at 0 in an empty file.
                 var lastUserPrefEntryPosition = settingFileContent.IndexOf( "user_pref", StringComparison.Ordinal );
 
                 if ( lastUserPrefEntryPosition < 0 )
-                    lastUserPrefEntryPosition = settingFileContent.Length - 1;
+                    lastUserPrefEntryPosition = Math.Max( settingFileContent.Length - 1, 0 );
 
                 return settingFileContent.Insert( lastUserPrefEntryPosition, GetNewSettingString( settingName, value ) + "\r\n" );
             }
@@ -42,7 +40,7 @@ namespace TorroVia.Gecko.Helpers
             // A miss yields -1 + length, which fails the check below, so the fallback is returned.
             var position = settingFileContent.IndexOf( phrase ) + phrase.Length;
 
-            if ( position > phrase.Length ) {
+            if ( position >= phrase.Length ) {
                 var length = settingFileContent.IndexOf( ");", position ) - position;
 
                 var picPlaceVal = settingFileContent.Substring( position, length ).Trim();
@@ -62,12 +60,11 @@ namespace TorroVia.Gecko.Helpers
             var position = 0;
             var found = 0;
 
-            // A match at index 0 stops neither loop yet is skipped, and the loop ends only when
-            // IndexOf returns -1.
+            // The loop ends when IndexOf returns -1.
             while ( found >= 0 ) {
                 found = settingFileContent.IndexOf( phrase, position );
 
-                if ( found > 0 ) {
+                if ( found >= 0 ) {
                     // Takes the line up to the ");" that ends the pref, so a value containing ';'
                     // is kept whole.
                     var lineLength = settingFileContent.IndexOf( ");", found ) - found + 2; // include line end );
@@ -91,7 +88,7 @@ namespace TorroVia.Gecko.Helpers
             while ( found >= 0 ) {
                 found = settingFileContent.IndexOf( phrase, position );
 
-                if ( found > 0 ) {
+                if ( found >= 0 ) {
                     var lineLength = settingFileContent.IndexOf( ");", found ) - found + 2; // include line end );
 
                     var settingStringToBeRemoved = settingFileContent.Substring( found, lineLength );
@@ -114,7 +111,7 @@ namespace TorroVia.Gecko.Helpers
             var lastUserPrefEntryPosition = settingFileContent.IndexOf( "user_pref", StringComparison.Ordinal );
 
             if ( lastUserPrefEntryPosition < 0 )
-                lastUserPrefEntryPosition = settingFileContent.Length - 1;
+                lastUserPrefEntryPosition = Math.Max( settingFileContent.Length - 1, 0 );
 
             var result = settingFileContent;
 
