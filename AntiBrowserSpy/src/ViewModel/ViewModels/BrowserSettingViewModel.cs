@@ -202,9 +202,9 @@ namespace AntiBrowserSpy.ViewModel.ViewModels
                 var tempIntValue = IntValue;
 
                 PossibleValues = GetPossibleValues();
-                // Passes through the IntValue setter; SwitchInternally skips the write when the
-                // value is unchanged.
-                IntValue = tempIntValue;
+                // SwitchInternally, not the IntValue setter, which would ask about browser sync;
+                // it skips the write when the value is unchanged.
+                SwitchInternally(tempIntValue);
 
                 Refresh();
             }
