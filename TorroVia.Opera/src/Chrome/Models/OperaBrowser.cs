@@ -168,7 +168,7 @@ namespace TorroVia.Chrome.Models
             {
                 // Only one profile, named "Default", is ever listed. It points at the user data
                 // root itself rather than at a subfolder.
-                profiles.Add(new ChromiumProfile("Default", userDataPath, true, _log));
+                profiles.Add(new OperaProfile("Default", userDataPath, true, _log));
             }
             return profiles;
         }
